@@ -1,0 +1,94 @@
+using BCrypt.Net;
+using zaldeTia.Data;
+using zaldeTia.Data.Tables.Core;
+using zaldeTia.ViewModels.Auth;
+using Microsoft.AspNetCore.Mvc;
+
+namespace zaldeTia.Controllers
+{
+  public class AuthController : Controller
+  {
+    private readonly ErpDbContext _context;
+
+    public AuthController(ErpDbContext context)
+    {
+      _context = context;
+    }
+    // ============================================================
+    // GET: Login
+    // ============================================================
+    [HttpGet]
+    public IActionResult Login()
+    {
+      return View(new LoginVM());
+    }
+
+    // ============================================================
+    // POST: Login
+    // ============================================================
+    [HttpPost]
+    [ValidateAntiForgeryToken]
+    public IActionResult Login([FromForm] LoginVM model)
+    {
+      if (!ModelState.IsValid)
+        return View(model);
+
+      CoreUser? user = _context.CoreUsers
+          .FirstOrDefault(x => x.UserName == model.Username);
+
+      if (user == null || !user.IsActive)
+      {
+        ViewBag.Error = "Invalid username or inactive user";
+        return View(model);
+      }
+
+      bool isValid = false;
+      if (string.IsNullOrEmpty(user.PasswordHash))
+      {
+        // Reset to default password
+        user.PasswordHash = BCrypt.Net.BCrypt.HashPassword("123");
+        user.MustChangePassword = true;
+        _context.SaveChanges();
+
+        ViewBag.Error = "Password reset to default (123). Please login again.";
+        return View(model);
+      }
+
+      isValid = BCrypt.Net.BCrypt.Verify(
+        model.Password,
+        user.PasswordHash,
+        enhancedEntropy: false,
+        hashType: HashType.SHA384
+      );
+
+      if (!isValid)
+      {
+        ViewBag.Error = "Invalid username or password";
+        return View(model);
+      }
+
+      HttpContext.Session.SetString("IsLoggedIn", "true");
+      HttpContext.Session.SetString("UserId", user.UserId.ToString());
+      HttpContext.Session.SetString("UserName", user.UserName ?? "");
+      HttpContext.Session.SetString("DisplayName", user.DisplayName ?? "");
+      HttpContext.Session.SetString("IsAdmin", user.IsAdmin.ToString());
+
+      if (user.MustChangePassword)
+      {
+        // Redirect to Password Change Page
+        return RedirectToAction("MyPassword", "CoreUser");
+      }
+
+      return RedirectToAction("Index", "Dashboard");
+    }
+
+    // ============================================================
+    // LOGOUT
+    // ============================================================
+    public IActionResult Logout()
+    {
+      HttpContext.Session.Clear();
+      return RedirectToAction("Login");
+    }
+  }
+}

@@ -1,0 +1,7 @@
+namespace zaldeTia.Services.Core.Pdf
+{
+    public interface IPdfViewRenderer
+    {
+        Task<string> RenderViewToStringAsync(string viewPath, object model);
+    }
+}

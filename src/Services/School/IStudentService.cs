@@ -1,0 +1,6 @@
+namespace zaldeTia.Services.School;
+
+public interface IStudentService
+{
+    Task<List<StudentSearchDto>> SearchAsync(string term);
+}
