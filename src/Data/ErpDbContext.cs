@@ -3,6 +3,7 @@ using Microsoft.EntityFrameworkCore;
 using zaldeTia.Data.Tables.Inventory;
 using zaldeTia.Data.Tables.School;
 using zaldeTia.Data.Tables.Library;
+using zaldeTia.ViewModels.School;
 namespace zaldeTia.Data
 {
     /// <summary>
@@ -41,7 +42,6 @@ namespace zaldeTia.Data
         public DbSet<SchItem> SchItems { get; set; }
         public DbSet<SchStkInward> SchStkInwards { get; set; }
         public DbSet<SchStkInwardIt> SchStkInwardIts { get; set; }
-        public DbSet<SchStkDistributionIt> SchStkDistributionIts { get; set; }
         public DbSet<SchStudentClass> SchStudentClasses { get; set; }
         public DbSet<SchAcademicYear> SchAcademicYears { get; set; }
         public DbSet<SchFeeTemplate> SchFeeTemplates { get; set; }
@@ -75,6 +75,7 @@ namespace zaldeTia.Data
         public DbSet<LibMember> LibMembers { get; set; }
         public DbSet<LibBookIssue> LibBookIssues { get; set; }
         public DbSet<LibBookReturn> LibBookReturns { get; set; }
+        public DbSet<StudentOutstandingVm> StudentOutstandingVm { get; set; }
         /// <summary>
         /// Mapping lives in IEntityTypeConfiguration classes, not inline here.
         /// </summary>

@@ -22,7 +22,7 @@ namespace zaldeTia.Controllers.Library
             // Soft-deleted titles stay in the table, so every list here starts by filtering on
             // IsDeleted. The includes do not affect the projection below, which EF translates on
             // its own.
-            var q = _context.LibBookTitles.Where(x => !x.IsDeleted).Include(x => x.Category).Include(x => x.Publisher).Include(x => x.Accessions);
+            var q = _context.LibBookTitles.Where(x => !x.IsDeleted).Include(x => x.Category).Include(x => x.Publisher).Include(x => x.Accessions).AsQueryable();
             // A null ISBN is compared as an empty string, so titles without one can still match on
             // Title. Contains runs in the database, so case sensitivity follows its collation.
             if (!string.IsNullOrWhiteSpace(search)) q = q.Where(x => x.Title.Contains(search) || (x.ISBN ?? "").Contains(search));

@@ -195,6 +195,7 @@ public partial class LibCirculationController : LibraryBaseController
                 });
 
                 issue.Status = "Returned";   // keep IssueId for history
+                issue.ReturnDate = vm.ReturnDate;
                 issue.UpdatedAt = DateTime.UtcNow;
 
                 // UNLOCK the copy → back to circulation shelf

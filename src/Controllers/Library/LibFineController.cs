@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using zaldeTia.Data;
 using zaldeTia.Data.Tables.Library;
-using zaldeTia.ViewModels.Library.Transactions;
 
 namespace zaldeTia.Controllers.Library
 {
@@ -27,9 +26,9 @@ namespace zaldeTia.Controllers.Library
             var today = DateTime.UtcNow.Date;
             // Days overdue and fine come from stored columns, not from finePerDay, so the rate
             // shown can differ from the stored amounts.
-            var overdueIssues = await _context.LibIssues
-                .Where(x => x.Status == "Issued" && x.DueDate.Date < today && !x.IsDeleted)
-                .Select(x => new { x.IssueRefNo, x.MemberName, x.MemberType, x.MemberCode, x.DueDate, x.TotalDaysOverdue, x.FineAmount })
+            var overdueIssues = await _context.LibBookIssues
+                .Where(x => x.Status == "Open" && x.DueDate.Date < today && !x.IsDeleted)
+                .Select(x => new { IssueRefNo = x.IssueId, x.Member.MemberName, x.Member.MemberType, MemberCode = x.Member.MemberNo, x.DueDate, x.TotalDaysOverdue, x.FineAmount })
                 .OrderByDescending(x => x.TotalDaysOverdue)
                 .ToListAsync();
 

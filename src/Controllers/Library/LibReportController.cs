@@ -28,11 +28,11 @@ public class LibReportController : LibraryBaseController
         ViewData["PageTitle"] = "Issue Register";
         ViewBag.Status = status;
         // The title is reached through the copy, so both Accession and its BookTitle are loaded.
-        var query = _context.LibIssueTransactions.Where(x=>!x.IsDeleted).Include(x=>x.Member).Include(x=>x.Accession).ThenInclude(x=>x!.BookTitle).AsQueryable();
+        var query = _context.LibBookIssues.Where(x=>!x.IsDeleted).Include(x=>x.Member).Include(x=>x.Accession).ThenInclude(x=>x!.BookTitle).AsQueryable();
         if (!string.IsNullOrWhiteSpace(status)) query = query.Where(x=>x.Status == status);
         // Newest issues come first, and only 1000 are kept, so older loans drop out of the
         // register.
-        var rows = await query.OrderByDescending(x=>x.IssueDate).Select(x=>new { x.IssueDate, x.DueDate, x.ReturnDate, Member = x.Member!=null ? x.Member.FullName : "", Book = x.Accession!=null && x.Accession.BookTitle!=null ? x.Accession.BookTitle.Title : "", x.Status, x.FineAmount }).Take(1000).ToListAsync();
+        var rows = await query.OrderByDescending(x=>x.IssueDate).Select(x=>new { x.IssueDate, x.DueDate, x.ReturnDate, Member = x.Member!=null ? x.Member.MemberName : "", Book = x.Accession!=null && x.Accession.BookTitle!=null ? x.Accession.BookTitle.Title : "", x.Status, x.FineAmount }).Take(1000).ToListAsync();
         return View(rows);
     }
 
@@ -42,7 +42,7 @@ public class LibReportController : LibraryBaseController
         var now = DateTime.UtcNow;
         // A loan is overdue only while it has no ReturnDate and its DueDate is already past the
         // current UTC time.
-        var rows = await _context.LibIssueTransactions.Where(x=>!x.IsDeleted && x.ReturnDate == null && x.DueDate < now).Include(x=>x.Member).Include(x=>x.Accession).ThenInclude(x=>x!.BookTitle).OrderBy(x=>x.DueDate).Select(x=>new { x.IssueDate, x.DueDate, Member = x.Member!=null ? x.Member.FullName : "", Book = x.Accession!=null && x.Accession.BookTitle!=null ? x.Accession.BookTitle.Title : "", x.Accession!.AccessionNumber, Days = (now - x.DueDate).Days }).ToListAsync();
+        var rows = await _context.LibBookIssues.Where(x=>!x.IsDeleted && x.ReturnDate == null && x.DueDate < now).Include(x=>x.Member).Include(x=>x.Accession).ThenInclude(x=>x!.BookTitle).OrderBy(x=>x.DueDate).Select(x=>new { x.IssueDate, x.DueDate, Member = x.Member!=null ? x.Member.MemberName : "", Book = x.Accession!=null && x.Accession.BookTitle!=null ? x.Accession.BookTitle.Title : "", x.Accession!.AccessionNumber, Days = (now - x.DueDate).Days }).ToListAsync();
         return View(rows);
     }
 
@@ -51,10 +51,10 @@ public class LibReportController : LibraryBaseController
         ViewData["PageTitle"] = "Member History";
         // The dropdown lists only active members, but a memberId passed directly still loads that
         // member's history.
-        ViewBag.Members = await _context.Members.Where(x=>x.IsActive).OrderBy(x=>x.FullName).Select(x=>new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem { Value = x.MemberId.ToString(), Text = x.FullName + " " + (x.RegistrationNo ?? "") }).ToListAsync();
+        ViewBag.Members = await _context.LibMembers.Where(x=>x.IsActive).OrderBy(x=>x.MemberName).Select(x=>new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem { Value = x.MemberId.ToString(), Text = x.MemberName + " " + (x.MemberNo ?? "") }).ToListAsync();
         // With no member chosen, the view gets an empty list and the picker.
         if (memberId == null) return View(new List<dynamic>());
-        var rows = await _context.LibIssueTransactions.Where(x=>!x.IsDeleted && x.MemberId == memberId).Include(x=>x.Accession).ThenInclude(x=>x!.BookTitle).OrderByDescending(x=>x.IssueDate).Select(x=>new { x.IssueDate, x.DueDate, x.ReturnDate, Book = x.Accession!=null && x.Accession.BookTitle!=null ? x.Accession.BookTitle.Title : "", x.Status, x.FineAmount }).ToListAsync();
+        var rows = await _context.LibBookIssues.Where(x=>!x.IsDeleted && x.MemberId == memberId).Include(x=>x.Accession).ThenInclude(x=>x!.BookTitle).OrderByDescending(x=>x.IssueDate).Select(x=>new { x.IssueDate, x.DueDate, x.ReturnDate, Book = x.Accession!=null && x.Accession.BookTitle!=null ? x.Accession.BookTitle.Title : "", x.Status, x.FineAmount }).ToListAsync();
         return View(rows);
     }
 

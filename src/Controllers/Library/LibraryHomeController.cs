@@ -23,23 +23,23 @@ namespace zaldeTia.Controllers.Library
 
             var model = new LibraryDashboardVM
             {
-                TotalBooks = await _context.LibBooks.AsNoTracking().CountAsync(x => !x.IsDeleted),
-                ActiveMembers = await _context.LibMembers.AsNoTracking().CountAsync(x => !x.IsDeleted && x.Status == "ACTIVE"),
-                BooksIssuedToday = await _context.LibIssues.AsNoTracking().CountAsync(x => !x.IsDeleted && x.IssueDate.Date == today),
-                BooksReturnedToday = await _context.LibReturns.AsNoTracking().CountAsync(x => !x.IsDeleted && x.ReturnDate.Date == today),
-                OverdueIssues = await _context.LibIssues.AsNoTracking().CountAsync(x => !x.IsDeleted && x.Status == "ISSUED" && x.DueDate.Date < today),
-                TotalFinesCollected = await _context.LibFineCollections.AsNoTracking()
+                TotalBooks = await _context.LibBookTitles.AsNoTracking().CountAsync(x => !x.IsDeleted),
+                ActiveMembers = await _context.LibMembers.AsNoTracking().CountAsync(x => !x.IsDeleted && x.Status == "Active"),
+                BooksIssuedToday = await _context.LibBookIssues.AsNoTracking().CountAsync(x => !x.IsDeleted && x.IssueDate.Date == today),
+                BooksReturnedToday = await _context.LibBookReturns.AsNoTracking().CountAsync(x => !x.IsDeleted && x.ReturnDate.Date == today),
+                OverdueIssues = await _context.LibBookIssues.AsNoTracking().CountAsync(x => !x.IsDeleted && x.Status == "Open" && x.DueDate.Date < today),
+                TotalFinesCollected = await _context.LibBookIssues.AsNoTracking().Where(x => x.FineAmount > 0)
                     .CountAsync(x => !x.IsDeleted),
-                TotalDuesAmount = await _context.LibFineCollections.AsNoTracking()
+                TotalDuesAmount = await _context.LibBookIssues.AsNoTracking().Where(x => x.FineAmount > 0)
                     .CountAsync(x => !x.IsDeleted),
                 TotalPublishers = await _context.LibPublishers.AsNoTracking().CountAsync(x => !x.IsDeleted),
-                TotalPublications = await _context.LibPublications.AsNoTracking()
+                TotalPublications = await _context.LibBookTitles.AsNoTracking()
                     .CountAsync(x => !x.IsDeleted)
             };
 
             // Eight issues and eight returns are fetched so the merged list of twelve can fill
             // from either side.
-            var recentIssues = await _context.LibIssues.AsNoTracking()
+            var recentIssues = await _context.LibBookIssues.AsNoTracking()
                 .Where(x => !x.IsDeleted)
                 .OrderByDescending(x => x.IssueDate)
                 .Take(8)
@@ -47,22 +47,22 @@ namespace zaldeTia.Controllers.Library
                 {
                     Transaction = "Issue",
                     MemberNo = x.Member.MemberNo,
-                    Accession = x.AccessionNo,
-                    BookTitle = x.Book.Title,
+                    Accession = x.Accession.AccessionNumber,
+                    BookTitle = x.Accession.BookTitle.Title,
                     ActivityDate = x.IssueDate
                 })
                 .ToListAsync();
 
-            var recentReturns = await _context.LibReturns.AsNoTracking()
+            var recentReturns = await _context.LibBookReturns.AsNoTracking()
                 .Where(x => !x.IsDeleted)
                 .OrderByDescending(x => x.ReturnDate)
                 .Take(8)
                 .Select(x => new LibraryRecentActivityVM
                 {
                     Transaction = "Return",
-                    MemberNo = x.Member.MemberNo,
-                    Accession = x.AccessionNo,
-                    BookTitle = x.Book.Title,
+                    MemberNo = x.Issue.Member.MemberNo,
+                    Accession = x.Issue.Accession.AccessionNumber,
+                    BookTitle = x.Issue.Accession.BookTitle.Title,
                     ActivityDate = x.ReturnDate
                 })
                 .ToListAsync();

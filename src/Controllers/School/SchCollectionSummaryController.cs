@@ -29,10 +29,11 @@ namespace zaldeTia.Controllers.School
         // ── Index: all months summary
         public async Task<IActionResult> Index()
         {
-            // Takes the first year flagged both active and current. If none matches,
+            // Takes the active year with the latest StartDate. If none matches,
             // FirstOrDefaultAsync yields 0, which the next check treats as "no year".
             var academicYearId = await _context.SchAcademicYears
-                .Where(a => a.IsActive && a.IsCurrent)
+                .Where(a => a.IsActive)
+                .OrderByDescending(a => a.StartDate)
                 .Select(a => a.AcademicYearId)
                 .FirstOrDefaultAsync();
 
@@ -121,8 +122,8 @@ namespace zaldeTia.Controllers.School
             int academicYearId, DateTime date)
         {
             // Lists every credit entry for one day of the given academic year, with student,
-            // class, section and fee type flattened to display text and "—" where the link is
-            // absent. Refunds are still included and counted in the day total.
+            // fee template and payment mode flattened to display text and "—" where the link is
+            // absent.
             var data = await _context.SchStudentLedgers
                 .Where(r => r.AcademicYearId == academicYearId
                          && r.CreditAmount > 0
@@ -131,41 +132,27 @@ namespace zaldeTia.Controllers.School
                          && r.TransactionDate.Date == date.Date)
                 .Select(r => new SchCollectionReceiptVM
                 {
-                    LedgerId = r.LedgerId,
+                    LedgerId = r.StudentLedgerId,
                     TransactionDate = r.TransactionDate,
                     ReferenceNo = r.ReferenceNo,
-                    VoucherType
-                        = r.TransactionType == "Refund"
-                        ? "Refund" : "Receipt",
 
                     ReceiptNo = r.ReferenceNo ?? "",
-                    ReceiptType = r.ReferenceType,
-                    BatchId = r.ReferenceId ?? 0,
+                    BatchId = r.ReceiptId ?? 0,
 
-                    StudentName = r.Student != null
-                        ? r.Student.FirstName +
-                          " " + r.Student.LastName
+                    StudentName = r.SchStudent != null
+                        ? r.SchStudent.StudentName
                         : "—",
-                    AdmissionNo = r.Student != null
-                        ? r.Student.AdmissionNo
+                    AdmissionNo = r.SchStudent != null
+                        ? r.SchStudent.RegnNo
                         : "—",
 
-                    ClassName = r.Class != null
-                        ? r.Class.ClassName : "—",
-                    SectionName = r.Section != null
-                        ? r.Section.SectionName : "—",
+                    FeeHead = r.SchFeeTemplate != null
+                        ? r.SchFeeTemplate.TemplateName : "—",
 
-                    FeeHead = r.FeeType != null
-                        ? r.FeeType.FeeTypeName : "—",
-                    FeeHeadCode = r.FeeType != null
-                        ? r.FeeType.FeeTypeCode : "—",
-
-                    PaymentMode = r.PaymentMode,
+                    PaymentMode = r.SchReceipt != null
+                        ? r.SchReceipt.PaymentMode : "—",
                     Amount = r.CreditAmount,
-                    Remarks = r.Remarks,
-
-                    IsReversed = r.ReversalLedgerId != null
-                             || r.TransactionType == "Refund"
+                    Remarks = r.Description
                 })
                 .OrderBy(r => r.ReceiptNo)
                 .ThenBy(r => r.AdmissionNo)
@@ -174,8 +161,8 @@ namespace zaldeTia.Controllers.School
             ViewData["AcademicYearId"] = academicYearId;
             ViewData["Date"] = date;
             ViewData["DayName"] = date.ToString("dd MMM yyyy");
-            // Refund and reversed rows count toward this total the same as receipts, because the
-            // query filters only on CreditAmount > 0.
+            // Every credit entry of the day counts toward this total, because the query filters
+            // only on CreditAmount > 0.
             ViewData["DayTotal"] = data.Sum(x => x.Amount);
             return View(data);
         }

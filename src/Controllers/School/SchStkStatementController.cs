@@ -30,15 +30,15 @@ namespace zaldeTia.Controllers.School
                     Remarks = x.Remarks
                 });
 
-            var distData = _db.SchStkDistributionIts
+            var distData = _db.SchStockDistributionItems
                 .Where(x => x.ItemId == itemId)
                 .Select(x => new SchStockStatementVM
                 {
-                    TxnDate = x.Distribution.DistributionDate,
-                    RefNo = x.Distribution.DistributionId.ToString(),
+                    TxnDate = x.StockDistribution.DistributionDate,
+                    RefNo = x.StockDistribution.StockDistributionId.ToString(),
                     InQty = 0,
-                    OutQty = x.TotalQty,
-                    Remarks = x.Remarks
+                    OutQty = x.Quantity,
+                    Remarks = x.StockDistribution.Remarks
                 });
 
             // Both projections share one shape, so receipts and issues become a single query and

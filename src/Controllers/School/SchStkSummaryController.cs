@@ -21,10 +21,10 @@ namespace zaldeTia.Controllers.School
                 ItemName = item.ItemName ?? string.Empty,
                 TotalInward = _db.SchStkInwardIts
                                 .Where(x => x.ItemId == item.ItemId)
-                                .Sum(x => x.Qty) ?? 0,
-                TotalDistributed = _db.SchStkDistributionIts
+                                .Sum(x => (decimal?)x.Qty) ?? 0,
+                TotalDistributed = _db.SchStockDistributionItems
                                     .Where(x => x.ItemId == item.ItemId)
-                                    .Sum(x => x.TotalQty) ?? 0
+                                    .Sum(x => (decimal?)x.Quantity) ?? 0
             });
 
             if (!string.IsNullOrWhiteSpace(search))

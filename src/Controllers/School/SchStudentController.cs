@@ -8,8 +8,6 @@ using zaldeTia.ViewModels.School;
 using DocumentFormat.OpenXml;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using X.PagedList;
-using X.PagedList.Mvc;
-using X.PagedList.Mvc.Core;
 using System.Text.Json;
 
 namespace zaldeTia.Controllers.School

@@ -6,7 +6,7 @@ using zaldeTia.ViewModels.School;
 using zaldeTia.Views.Helper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using Microsoft.Data.SqlClient;
+using Npgsql;
 using Microsoft.EntityFrameworkCore;
 using DocumentFormat.OpenXml.Office2010.Excel;
 using System.Linq;
@@ -88,13 +88,13 @@ namespace zaldeTia.Controllers.School.Reports
             // the dropdowns.
             if (classId != null)
             {
-                // A null sectionId must be sent as DBNull.Value, because a SqlParameter with a
-                // null value is not sent at all and the procedure would miss its argument.
+                // A null sectionId must be sent as DBNull.Value, because an NpgsqlParameter with a
+                // null value has no value to send and the function would miss its argument.
                 var rows = await _context.StudentOutstandingVm
                     .FromSqlRaw(
-                        "EXEC usp_GetStudentOutstandingClassWithSection @ClassId, @SectionId",
-                        new SqlParameter("@ClassId", classId),
-                        new SqlParameter("@SectionId", (object?)sectionId ?? DBNull.Value)
+                        "SELECT * FROM usp_GetStudentOutstandingClassWithSection(@ClassId, @SectionId)",
+                        new NpgsqlParameter("@ClassId", classId),
+                        new NpgsqlParameter("@SectionId", (object?)sectionId ?? DBNull.Value)
                     )
                     .ToListAsync();
 

@@ -1,0 +1,14 @@
+namespace zaldeTia.ViewModels.School;
+
+public class SchTeacherVM
+{
+    public int TeacherId { get; set; }
+    public string TeacherName { get; set; } = string.Empty;
+    public string? Qualification { get; set; }
+    public string? SubjectSpecialization { get; set; }
+    public string? ContactNo { get; set; }
+    public string? EmailId { get; set; }
+    public string? Address { get; set; }
+    public DateTime? JoinDate { get; set; }
+    public bool IsActive { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace zaldeTia.ViewModels.School;
+
+public class StudentImportVM
+{
+    public IFormFile? ExcelFile { get; set; }
+}
