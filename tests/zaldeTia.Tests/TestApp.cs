@@ -18,13 +18,25 @@ public class TestApp : WebApplicationFactory<Program>
 
     protected TestApp(string database)
     {
-        _database = database;
+        // One database per test run, so that runs side by side do not meet.
+        _database = $"{database}_{Environment.ProcessId}";
         // Npgsql reads this switch once, and this connection comes before the app's start sets it.
         AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+        DropDatabase();
+    }
+
+    private void DropDatabase()
+    {
         using var conn = new NpgsqlConnection(Server + ";Database=postgres");
         conn.Open();
-        using var cmd = new NpgsqlCommand($"DROP DATABASE IF EXISTS {database} WITH (FORCE)", conn);
+        using var cmd = new NpgsqlCommand($"DROP DATABASE IF EXISTS {_database} WITH (FORCE)", conn);
         cmd.ExecuteNonQuery();
+    }
+
+    public override async ValueTask DisposeAsync()
+    {
+        await base.DisposeAsync();
+        DropDatabase();
     }
 
     protected override void ConfigureWebHost(IWebHostBuilder builder)
