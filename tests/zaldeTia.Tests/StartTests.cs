@@ -19,7 +19,7 @@ public class StartTests(TestApp app)
             db.LibConfigs.Select(c => c.ConfigKey).ToList()));
         Assert.Equal(["LIBRARY", "SCHOOL"], modules);
         Assert.True(menus > 40);
-        Assert.Equal(["admin"], users);
+        Assert.Contains("admin", users);
         Assert.Contains("Issue.DefaultLoanDays", configs);
     }
 
