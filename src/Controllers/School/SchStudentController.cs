@@ -20,6 +20,11 @@ namespace zaldeTia.Controllers.School
             _context = context;
         }
 
+        public async Task<IActionResult> Index()
+        {
+            return View(await _context.SchStudents.Where(x => !x.IsDeleted).OrderBy(x => x.StudentName).ToListAsync());
+        }
+
         public IActionResult Create()
         {
             var vm = BuildStudentCreateVM();
@@ -47,6 +52,7 @@ namespace zaldeTia.Controllers.School
 
                 // reload dropdowns
                 vm.ClassSectionList = BuildStudentCreateVM().ClassSectionList;
+                vm.AcademicYears = BuildStudentCreateVM().AcademicYears;
 
                 return View(vm);
             }
@@ -55,6 +61,7 @@ namespace zaldeTia.Controllers.School
             if (!ModelState.IsValid)
             {
                 vm.ClassSectionList = BuildStudentCreateVM().ClassSectionList;
+                vm.AcademicYears = BuildStudentCreateVM().AcademicYears;
                 return View(vm);
             }
 
@@ -138,6 +145,34 @@ namespace zaldeTia.Controllers.School
             return RedirectToAction("Index");
         }
 
+        [HttpGet]
+        public async Task<IActionResult> Edit(int id)
+        {
+            var s = await _context.SchStudents.FindAsync(id);
+            if (s == null)
+                return NotFound();
+
+            var current = await _context.SchStudentClasses.Include(x => x.SchClassSection)
+                .FirstOrDefaultAsync(x => x.StudentId == id && x.IsCurrent);
+
+            return View(new StudentCreateVM
+            {
+                StudentId = s.StudentId, RegnNo = s.RegnNo ?? "", StudentName = s.StudentName ?? "",
+                DateOfBirth = s.DateOfBirth, Gender = s.Gender, BloodGroup = s.BloodGroup,
+                FatherName = s.FatherName, FatherContact = s.FatherContact, FatherOccupation = s.FatherOccupation,
+                MotherName = s.MotherName, MotherContact = s.MotherContact, MotherOccupation = s.MotherOccupation,
+                GuardianName = s.GuardianName, GuardianContact = s.GuardianContact,
+                Address01 = s.Address01, Address02 = s.Address02, City = s.City, Pincode = s.Pincode,
+                EmailId = s.EmailId, AadhaarNo = s.AadhaarNo, Religion = s.Religion, Caste = s.Caste,
+                Category = s.Category, SiblingDetails = s.SiblingDetails, IsActive = s.IsActive,
+                AcademicYearId = current?.AcademicYearId ?? 0,
+                ClassSectionId = current?.ClassSectionId ?? 0,
+                SectionId = current?.SchClassSection.SectionId ?? 0,
+                ClassSectionList = BuildStudentCreateVM().ClassSectionList,
+                SectionList = SectionsOf(current?.ClassSectionId ?? 0)
+            });
+        }
+
         [HttpPost]
         [ValidateAntiForgeryToken]
         public async Task<IActionResult> Edit(int id, StudentCreateVM vm)
@@ -148,7 +183,7 @@ namespace zaldeTia.Controllers.School
             if (!ModelState.IsValid)
             {
                 vm.ClassSectionList = BuildStudentCreateVM().ClassSectionList;
-                vm.SectionList = BuildStudentCreateVM().SectionList;
+                vm.SectionList = SectionsOf(vm.ClassSectionId);
                 return View(vm);
             }
 
@@ -216,6 +251,7 @@ namespace zaldeTia.Controllers.School
                         var newMapping = new SchStudentClass
                         {
                             StudentId = student.StudentId,
+                            AcademicYearId = currentClass.AcademicYearId,
                             ClassSectionId = newClassSection.ClassSectionId,
                             IsCurrent = true,
                             CreatedAt = DateTime.Now
@@ -382,9 +418,16 @@ namespace zaldeTia.Controllers.School
         {
             var data = await _context.SchStudentImportTemps
                     .Where(x => x.BatchId == batchId)
+                    .OrderBy(x => x.ImportTempId)
                     .ToListAsync();
 
             ViewBag.BatchId = batchId;
+            // Row numbers are the sheet's: the note and header rows come first.
+            TempData["ImportPreview"] = JsonSerializer.Serialize(new StudentImportPreviewVM
+            {
+                Rows = data.Select((x, i) => new StudentImportPreviewRowVM
+                    { RowNo = i + 3, RegnNo = x.RegnNo, Error = x.ErrorMessage ?? "", IsValid = x.IsValid }).ToList()
+            });
 
             return View(data);
         }
@@ -610,6 +653,14 @@ namespace zaldeTia.Controllers.School
             }
 
             return value.Trim();
+        }
+
+        // The sections of the class that the given class-section belongs to.
+        private List<SelectListItem> SectionsOf(int classSectionId)
+        {
+            var classId = _context.SchClassSections.Where(x => x.ClassSectionId == classSectionId).Select(x => x.ClassId).FirstOrDefault();
+            return _context.SchClassSections.Where(x => x.ClassId == classId && x.IsActive)
+                .Select(x => new SelectListItem { Value = x.SectionId.ToString(), Text = x.SchSection.SectionName }).ToList();
         }
 
         // 🔹 Helper: Build Dropdown

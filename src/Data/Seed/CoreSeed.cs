@@ -59,7 +59,7 @@ namespace zaldeTia.Data.Seed
 
             AddMenu(db, studentsGroup, "Students", "SchStudent", "Index", 1);
             AddMenu(db, studentsGroup, "Students List", "SchStudentList", "Index", 2);
-            AddMenu(db, studentsGroup, "Admission", "SchStudentAdmission", "Index", 3);
+            AddMenu(db, studentsGroup, "Admission", "SchStudent", "Create", 3);
 
             AddMenu(db, feesGroup, "Apply Fee Template", "SchFeeTemplateApply", "Index", 1);
             AddMenu(db, feesGroup, "Student Fee Debit", "StudentDebit", "Index", 2);
