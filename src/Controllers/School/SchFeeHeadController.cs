@@ -69,7 +69,7 @@ namespace zaldeTia.Controllers.School
         public IActionResult Create()
         {
             // The billing frequency options are repeated in every branch that renders the Create
-            // view, so a change here must be made in all of them.
+            // or Edit view, so a change here must be made in all of them.
             ViewBag.RecurringTypes = new string[] { "On Demand", "Monthly",
         "Quarterly", "Half Yearly", "Yearly" };
             return View(new FeeHeadCreateVM());
@@ -132,6 +132,8 @@ namespace zaldeTia.Controllers.School
                 IsActive = entity.IsActive
             };
             ViewData["PageTitle"] = "Edit Fee Head";
+            ViewBag.RecurringTypes = new string[] { "On Demand", "Monthly",
+        "Quarterly", "Half Yearly", "Yearly" };
             return View(model);
         }
 

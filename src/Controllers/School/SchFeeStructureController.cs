@@ -170,14 +170,14 @@ public class SchFeeStructureController : BaseSchoolController
         if (entity == null) return NotFound();
 
         // The year and class come from the row's template, so the dialog's hidden fields post back
-        // to the same selection.
+        // to the same selection; a global template has no class, which posts back as 0.
         var ids = await _context.SchFeeTemplates
             .Where(t => t.FeeTemplateId == entity.TemplateId)
             .Select(t => new { t.AcademicYearId, t.ClassId })
             .FirstAsync();
 
         entity.AcademicYearId = ids.AcademicYearId;
-        entity.ClassId = ids.ClassId!.Value;
+        entity.ClassId = ids.ClassId ?? 0;
         // Only active fee heads are listed, matching the add dialog.
         entity.FeeHeads = await _context.SchFeeHeads.Where(x => x.IsActive).OrderBy(x => x.DisplayOrder)
             .Select(x => new SelectListItem { Value = x.FeeHeadId.ToString(), Text = x.FeeHeadName })
