@@ -21,11 +21,11 @@ namespace zaldeTia.Controllers.School
             if (page < 1) page = 1;
             if (pageSize < 1) pageSize = 10;
 
-            academicYearId ??= await _context.SchAcademicYears
+            var years = await _context.SchAcademicYears
                 .Where(x => x.IsActive)
                 .OrderByDescending(x => x.StartDate)
-                .Select(x => (int?)x.AcademicYearId)
-                .FirstOrDefaultAsync();
+                .ToListAsync();
+            academicYearId ??= years.FirstOrDefault()?.AcademicYearId;
 
             var vm = new StudentListIndexVM
             {
@@ -35,12 +35,7 @@ namespace zaldeTia.Controllers.School
                 PageSize = pageSize
             };
 
-            vm.AcademicYearList = new SelectList(
-                await _context.SchAcademicYears
-                    .Where(x => x.IsActive)
-                    .OrderByDescending(x => x.StartDate)
-                    .ToListAsync(),
-                "AcademicYearId", "AcademicYearName", academicYearId);
+            vm.AcademicYearList = new SelectList(years, "AcademicYearId", "AcademicYearName", academicYearId);
 
             vm.ClassList = new SelectList(
                 await _context.SchClasses
