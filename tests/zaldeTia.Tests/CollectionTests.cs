@@ -116,6 +116,36 @@ public class CollectionTests(TestApp app)
     }
 
     [Fact]
+    public async Task StudentLedger_ListBalanceFollowsClassApplyPaymentsAndDelete()
+    {
+        var client = await app.AdminAsync();
+        var student = TestData.Student(app, "sl3");
+        var (classId, templateId) = app.Db(db =>
+        {
+            var template = new SchFeeTemplate { AcademicYearId = TestData.Year(app), ClassId = db.SchClasses.Single(c => c.ClassName == "C-sl3").ClassId, TemplateName = "T-sl3", IsActive = true, CreatedAt = DateTime.Now };
+            db.SchFeeTemplates.Add(template);
+            db.SaveChanges();
+            db.SchFeeStructures.Add(new SchFeeStructure { SchFeeHead = new SchFeeHead { FeeHeadName = "Fee sl3", IsActive = true }, TemplateId = template.FeeTemplateId, Amount = 1500m, IsActive = true, CreatedAt = DateTime.Now });
+            db.SaveChanges();
+            return (template.ClassId!.Value, template.FeeTemplateId);
+        });
+        await client.PostFormAsync("/SchFeeTemplateApply", "/SchFeeTemplateApply/Apply",
+            new() { ["ClassId"] = $"{classId}", ["TemplateId"] = $"{templateId}" });
+        var debitId = app.Db(db => db.SchStudentLedgers.Single(l => l.StudentId == student.StudentId).StudentLedgerId);
+        Task<string> List() => client.GetPageAsync("/SchStudentLedger/Index?search=R-sl3");
+
+        await Pay(client, "PayPartial", debitId, 400m);
+        Assert.Contains("1,100.00", await List());
+        await Pay(client, "PayFull", debitId, 1100m);
+        Assert.DoesNotContain("Student sl3", await List());
+        Assert.Equal(HttpStatusCode.OK, (await client.GetAsync($"/SchFeeCollection/Advance?studentId={student.StudentId}")).StatusCode);
+
+        var partId = app.Db(db => db.SchStudentLedgers.Single(l => l.RefStudentLedgerId == debitId && l.CreditAmount == 400m).StudentLedgerId);
+        await client.PostFormAsync(Form, "/SchFeeCollection/DeleteLedger", new() { ["ledgerId"] = $"{partId}" });
+        Assert.Contains("400.00", await List());
+    }
+
+    [Fact]
     public async Task CollectionSummary_ShowsMonthDayAndReceipts()
     {
         var (client, _, debitId) = await Debited("cs1");

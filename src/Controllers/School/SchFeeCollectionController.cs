@@ -275,6 +275,7 @@ namespace zaldeTia.Controllers.School
                 RefStudentLedgerId = debitLedger.StudentLedgerId,
                 ReceiptId = receipt.ReceiptId
             });
+            _context.SchStudents.Find(debitLedger.StudentId)!.Credits += pending;
 
             _context.SaveChanges();
 
@@ -395,6 +396,7 @@ namespace zaldeTia.Controllers.School
                 RefStudentLedgerId = ledger.StudentLedgerId,
                 ReceiptId = receipt.ReceiptId
             });
+            _context.SchStudents.Find(ledger.StudentId)!.Credits += vm.Amount;
 
             _context.SaveChanges();
 
@@ -484,6 +486,7 @@ namespace zaldeTia.Controllers.School
                 RefStudentLedgerId = debitLedger.StudentLedgerId, // ✅ ONLY parent
                 ReceiptId = receipt.ReceiptId
             });
+            student.Credits += vm.Amount;
 
             _context.SaveChanges();
 

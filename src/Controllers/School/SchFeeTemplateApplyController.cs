@@ -101,6 +101,7 @@ namespace zaldeTia.Controllers.School
                             .ToListAsync();
                         if (existing.Count > 0)
                             _context.SchStudentLedgers.RemoveRange(existing);
+                        student.Debits -= existing.Where(x => !x.IsDeleted).Sum(x => x.DebitAmount);
                     }
 
                     // This query reads the database, and the removals above are not saved yet, so
@@ -127,6 +128,7 @@ namespace zaldeTia.Controllers.School
                             CreatedAt = DateTime.Now
                         };
                         _context.SchStudentLedgers.Add(ledger);
+                        student.Debits += totalAmount;
                     }
                 }
             }

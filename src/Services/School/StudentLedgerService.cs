@@ -80,6 +80,9 @@ namespace zaldeTia.Services.School
             if (record == null) return;
 
             record.IsDeleted = true;
+            var student = await _context.SchStudents.FirstAsync(x => x.StudentId == record.StudentId);
+            student.Debits -= record.DebitAmount;
+            student.Credits -= record.CreditAmount;
             record.UpdatedBy = userId;
             record.UpdatedAt = DateTime.Now;
 
