@@ -95,6 +95,7 @@ public class StudentTests(TestApp app)
         var current = maps.Single(m => m.IsCurrent);
         Assert.Equal((newSectionId, yearId), (current.SchClassSection.SectionId, current.AcademicYearId));
         Assert.Equal(2, maps.Count);
+        Assert.Contains("\"sectionName\":\"S2-ed1\"", await client.GetPageAsync("/StudentDebit/SearchStudent?term=R-ed1"));
     }
 
     [Fact]
@@ -157,9 +158,9 @@ public class StudentTests(TestApp app)
         Assert.Equal("/SchStudent", none.Headers.Location?.OriginalString);
         Assert.Contains("Please select a valid Excel file.", await client.GetPageAsync("/SchStudent"));
 
-        string[] header = ["RegnNo", "StudentName", "Gender", "Class", "Section", "AcademicYear", "FatherName", "FatherContact", "MotherName", "GuardianName", "Address01", "City", "Pincode"];
+        string[] header = ["RegnNo", "StudentName", "Gender", "Class", "Section", "AcademicYear", "FatherName", "FatherContact", "MotherName", "GuardianName", "Address01", "City", "Pincode", "DateOfBirth"];
         var file = Sheet(["NOTE:", "text"], header,
-            ["I-imp1", "Imported imp1", "Male", "C-imp1", "S-imp1", "2026-27", "F", "9800", "M", "G", "Street 1", "Goa", "403001"],
+            ["I-imp1", "Imported imp1", "Male", "C-imp1", "S-imp1", "2026-27", "F", "9800", "M", "G", "Street 1", "Goa", "403001", "03/05/2019"],
             ["R-imp1", "", "Male", "C-imp1", "S-imp1", "2026-27", "F", "9800", "M", "G", "Street 1", "Goa", "403001"]);
         var uploaded = await PostFileAsync(client, "/SchStudent/Import", "/SchStudent/Import", new(), "ExcelFile", file, "students.xlsx");
         var previewUrl = uploaded.Headers.Location!.OriginalString;
@@ -168,6 +169,7 @@ public class StudentTests(TestApp app)
         Assert.Contains("Imported imp1", preview);
         Assert.Contains("StudentName required, Duplicate RegnNo", preview);
 
+        await client.GetAsync("/SchStudent/DownloadImportErrors");
         var errors = await client.GetAsync("/SchStudent/DownloadImportErrors");
         Assert.Equal([["RowNo", "RegnNo", "Error"], ["4", "R-imp1", "StudentName required, Duplicate RegnNo"]],
             ReadSheet(await errors.Content.ReadAsByteArrayAsync()));
@@ -177,7 +179,7 @@ public class StudentTests(TestApp app)
         Assert.Contains("1 students imported successfully.", await client.GetPageAsync("/SchStudent"));
         var map = app.Db(db => db.SchStudentClasses.Include(c => c.SchClassSection.SchClass).Include(c => c.SchStudent)
             .Single(c => c.SchStudent.RegnNo == "I-imp1"));
-        Assert.Equal(("Imported imp1", "C-imp1", true), (map.SchStudent.StudentName, map.SchClassSection.SchClass.ClassName, map.IsCurrent));
+        Assert.Equal(("Imported imp1", "C-imp1", true, new DateTime(2019, 5, 3)), (map.SchStudent.StudentName, map.SchClassSection.SchClass.ClassName, map.IsCurrent, map.SchStudent.DateOfBirth));
         Assert.Equal(1, app.Db(db => db.SchStudents.Count(s => s.RegnNo == "R-imp1")));
     }
 }

@@ -9,6 +9,7 @@ using DocumentFormat.OpenXml;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using X.PagedList;
 using System.Text.Json;
+using System.Globalization;
 
 namespace zaldeTia.Controllers.School
 {
@@ -330,6 +331,7 @@ namespace zaldeTia.Controllers.School
                 var regNo = data.GetValueOrDefault("RegnNo") ?? "";
                 var name = data.GetValueOrDefault("StudentName") ?? "";
                 var gender = data.GetValueOrDefault("Gender") ?? "";
+                var dateOfBirth = data.GetValueOrDefault("DateOfBirth") ?? "";
                 var className = data.GetValueOrDefault("Class") ?? "";
                 var section = data.GetValueOrDefault("Section") ?? "";
                 var academicYear = data.GetValueOrDefault("AcademicYear") ?? "";
@@ -393,6 +395,7 @@ namespace zaldeTia.Controllers.School
                     RegnNo = regNo,
                     StudentName = name,
                     Gender = gender,
+                    DateOfBirth = DateTime.TryParseExact(dateOfBirth, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var dob) ? dob : null,
                     ClassName = className,
                     SectionName = section,
                     AcademicYear = academicYear,
@@ -515,7 +518,7 @@ namespace zaldeTia.Controllers.School
         [HttpGet]
         public IActionResult DownloadImportErrors()
         {
-            var json = TempData["ImportPreview"].ToString();
+            var json = TempData.Peek("ImportPreview").ToString();
 
             var preview = System.Text.Json.JsonSerializer
                 .Deserialize<StudentImportPreviewVM>(json);

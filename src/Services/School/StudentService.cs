@@ -52,8 +52,8 @@ namespace zaldeTia.Services.School
                     StudentName = s.StudentName ?? "",
                     RegistrationNo = s.RegnNo ?? "",
                     PhoneNo = s.FatherContact ?? "",
-                    ClassName = s.SchStudentClasses.Select(sc => sc.SchClassSection.SchClass.ClassName).FirstOrDefault() ?? "",
-                    SectionName = s.SchStudentClasses.Select(sc => sc.SchClassSection.SchSection.SectionName).FirstOrDefault() ?? ""
+                    ClassName = s.SchStudentClasses.Where(sc => sc.IsCurrent).Select(sc => sc.SchClassSection.SchClass.ClassName).FirstOrDefault() ?? "",
+                    SectionName = s.SchStudentClasses.Where(sc => sc.IsCurrent).Select(sc => sc.SchClassSection.SchSection.SectionName).FirstOrDefault() ?? ""
                 })
                 .Take(10) // Limit the result count to keep the browser responsive
                 .ToListAsync();
