@@ -174,6 +174,30 @@ public class StockTests(TestApp app)
         Assert.Contains("Stock already distributed for this class.", await client.GetPageAsync("/SchStockDistribution"));
     }
 
+    [Fact]
+    public async Task Distribution_ManualLinesAreChosenSavedAndLowerStock()
+    {
+        var client = await app.AdminAsync();
+        var classId = Class("i8-man");
+        var book = Item("i8 Notebook", 10);
+        var pencil = Item("i8 Pencil", 20);
+
+        var items = await (await Distribute(client, classId, null)).BodyAsync();
+        Assert.Contains($"<option value=\"{pencil}\" data-stock=\"20.00\">i8 Pencil</option>", items);
+        var saved = await client.PostFormAsync("/SchStockDistribution/Create", "/SchStockDistribution/Save", new()
+        {
+            ["DistributionDate"] = DateTime.Today.ToString("yyyy-MM-dd"), ["AcademicYearId"] = TestData.Year(app).ToString(), ["ClassId"] = classId.ToString(),
+            ["Items[0].ItemId"] = $"{book}", ["Items[0].ItemName"] = "i8 Notebook", ["Items[0].Quantity"] = "10",
+            ["Items[1].ItemId"] = $"{pencil}", ["Items[1].ItemName"] = "i8 Pencil", ["Items[1].Quantity"] = "20"
+        });
+        Assert.Equal("/SchStockDistribution", saved.Headers.Location?.OriginalString);
+        Assert.Equal([0m, 0m], app.Db(db => db.SchItems.Where(x => x.ItemId == book || x.ItemId == pencil).Select(x => x.OpStock).ToList()));
+        var id = app.Db(db => db.SchStockDistributions.Single(x => x.ClassId == classId).StockDistributionId);
+        var view = await client.GetPageAsync($"/SchStockDistribution/View/{id}");
+        Assert.Contains("<td>i8 Notebook</td><td class=\"num\">10.00</td>", view);
+        Assert.Contains("<td>i8 Pencil</td><td class=\"num\">20.00</td>", view);
+    }
+
     private async Task<(HttpClient, long)> InwardAndDistribute(string tag)
     {
         var client = await app.AdminAsync();

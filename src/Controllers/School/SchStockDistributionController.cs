@@ -140,6 +140,11 @@ namespace zaldeTia.Controllers.School
                     })
                     .ToListAsync();
             }
+            else
+            {
+                // Manual: the user picks the items; each choice shows its stock on hand.
+                ViewBag.Items = await _context.SchItems.OrderBy(x => x.ItemName).ToListAsync();
+            }
 
             return View("Items", entryVm);
         }
