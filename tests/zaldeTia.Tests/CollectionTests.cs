@@ -10,22 +10,25 @@ public class CollectionTests(TestApp app)
 {
     private const string Form = "/SchFeeCollection/Index";
 
+    /// <summary>A fee template "T-tag" of 1000 + 500 for the class "C-tag".</summary>
+    private int FeeTemplate(string tag) => app.Db(db =>
+    {
+        var classId = db.SchClasses.Single(c => c.ClassName == "C-" + tag).ClassId;
+        var template = new SchFeeTemplate { AcademicYearId = TestData.Year(app), ClassId = classId, TemplateName = "T-" + tag, IsActive = true, CreatedAt = DateTime.Now };
+        db.SchFeeTemplates.Add(template);
+        db.SaveChanges();
+        foreach (var (head, amount) in new[] { ("Tuition " + tag, 1000m), ("Bus " + tag, 500m) })
+            db.SchFeeStructures.Add(new SchFeeStructure { SchFeeHead = new SchFeeHead { FeeHeadName = head, IsActive = true }, TemplateId = template.FeeTemplateId, Amount = amount, IsActive = true, CreatedAt = DateTime.Now });
+        db.SaveChanges();
+        return template.FeeTemplateId;
+    });
+
     /// <summary>A student of its own with a fee template of 1000 + 500, debited through StudentDebit/Apply.</summary>
     private async Task<(HttpClient client, SchStudent student, long debitId)> Debited(string tag)
     {
         var client = await app.AdminAsync();
         var student = TestData.Student(app, tag);
-        var templateId = app.Db(db =>
-        {
-            var classId = db.SchClasses.Single(c => c.ClassName == "C-" + tag).ClassId;
-            var template = new SchFeeTemplate { AcademicYearId = TestData.Year(app), ClassId = classId, TemplateName = "T-" + tag, IsActive = true, CreatedAt = DateTime.Now };
-            db.SchFeeTemplates.Add(template);
-            db.SaveChanges();
-            foreach (var (head, amount) in new[] { ("Tuition " + tag, 1000m), ("Bus " + tag, 500m) })
-                db.SchFeeStructures.Add(new SchFeeStructure { SchFeeHead = new SchFeeHead { FeeHeadName = head, IsActive = true }, TemplateId = template.FeeTemplateId, Amount = amount, IsActive = true, CreatedAt = DateTime.Now });
-            db.SaveChanges();
-            return template.FeeTemplateId;
-        });
+        var templateId = FeeTemplate(tag);
         var apply = await client.PostFormAsync(Form, "/StudentDebit/Apply",
             new() { ["StudentId"] = student.StudentId.ToString(), ["TemplateId"] = templateId.ToString() });
         Assert.Equal(HttpStatusCode.Redirect, apply.StatusCode);
@@ -120,15 +123,8 @@ public class CollectionTests(TestApp app)
     {
         var client = await app.AdminAsync();
         var student = TestData.Student(app, "sl3");
-        var (classId, templateId) = app.Db(db =>
-        {
-            var template = new SchFeeTemplate { AcademicYearId = TestData.Year(app), ClassId = db.SchClasses.Single(c => c.ClassName == "C-sl3").ClassId, TemplateName = "T-sl3", IsActive = true, CreatedAt = DateTime.Now };
-            db.SchFeeTemplates.Add(template);
-            db.SaveChanges();
-            db.SchFeeStructures.Add(new SchFeeStructure { SchFeeHead = new SchFeeHead { FeeHeadName = "Fee sl3", IsActive = true }, TemplateId = template.FeeTemplateId, Amount = 1500m, IsActive = true, CreatedAt = DateTime.Now });
-            db.SaveChanges();
-            return (template.ClassId!.Value, template.FeeTemplateId);
-        });
+        var templateId = FeeTemplate("sl3");
+        var classId = app.Db(db => db.SchClasses.Single(c => c.ClassName == "C-sl3").ClassId);
         await client.PostFormAsync("/SchFeeTemplateApply", "/SchFeeTemplateApply/Apply",
             new() { ["ClassId"] = $"{classId}", ["TemplateId"] = $"{templateId}" });
         var debitId = app.Db(db => db.SchStudentLedgers.Single(l => l.StudentId == student.StudentId).StudentLedgerId);
