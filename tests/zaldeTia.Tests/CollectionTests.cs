@@ -139,6 +139,9 @@ public class CollectionTests(TestApp app)
         var partId = app.Db(db => db.SchStudentLedgers.Single(l => l.RefStudentLedgerId == debitId && l.CreditAmount == 400m).StudentLedgerId);
         await client.PostFormAsync(Form, "/SchFeeCollection/DeleteLedger", new() { ["ledgerId"] = $"{partId}" });
         Assert.Contains("400.00", await List());
+        Assert.Contains(@"value=""400.00""", await client.GetPageAsync($"/SchFeeCollection/PayFull?ledgerId={debitId}"));
+        await Pay(client, "PayFull", debitId, 400m);
+        Assert.DoesNotContain("Student sl3", await List());
     }
 
     [Fact]

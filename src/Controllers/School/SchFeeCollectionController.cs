@@ -119,7 +119,7 @@ namespace zaldeTia.Controllers.School
 
             decimal receiptAmount =
                 _context.SchStudentLedgers
-                .Where(l => l.RefStudentLedgerId == ledger.StudentLedgerId)
+                .Where(l => l.RefStudentLedgerId == ledger.StudentLedgerId && !l.IsDeleted)
                 .Sum(l => l.CreditAmount);
 
             decimal pending = ledger.DebitAmount - receiptAmount;
@@ -238,7 +238,7 @@ namespace zaldeTia.Controllers.School
 
             decimal receiptAmount =
               _context.SchStudentLedgers
-              .Where(l => l.RefStudentLedgerId == debitLedger.StudentLedgerId)
+              .Where(l => l.RefStudentLedgerId == debitLedger.StudentLedgerId && !l.IsDeleted)
               .Sum(l => l.CreditAmount);
 
             decimal pending = debitLedger.DebitAmount - receiptAmount;
@@ -289,7 +289,7 @@ namespace zaldeTia.Controllers.School
 
             decimal receiptAmount =
                 _context.SchStudentLedgers
-                .Where(l => l.RefStudentLedgerId == ledger.StudentLedgerId)
+                .Where(l => l.RefStudentLedgerId == ledger.StudentLedgerId && !l.IsDeleted)
                 .Sum(l => l.CreditAmount);
 
             decimal pending = ledger.DebitAmount - receiptAmount;
@@ -359,7 +359,7 @@ namespace zaldeTia.Controllers.School
 
             decimal receiptAmount =
                 _context.SchStudentLedgers
-                .Where(l => l.RefStudentLedgerId == ledger.StudentLedgerId)
+                .Where(l => l.RefStudentLedgerId == ledger.StudentLedgerId && !l.IsDeleted)
                 .Sum(l => l.CreditAmount);
 
             decimal pending = ledger.DebitAmount - receiptAmount;
@@ -445,7 +445,7 @@ namespace zaldeTia.Controllers.School
 
             // 2. Calculate REAL pending amount for THIS due
             decimal paidSoFar = _context.SchStudentLedgers
-                .Where(l => l.RefStudentLedgerId == debitLedger.StudentLedgerId)
+                .Where(l => l.RefStudentLedgerId == debitLedger.StudentLedgerId && !l.IsDeleted)
                 .Sum(l => l.CreditAmount);
 
             decimal pending = debitLedger.DebitAmount - paidSoFar;
