@@ -36,7 +36,7 @@ namespace zaldeTia.Controllers
       CoreUser? user = _context.CoreUsers
           .FirstOrDefault(x => x.UserName == model.Username);
 
-      if (user == null || !user.IsActive)
+      if (user == null || !user.IsActive || user.IsDeleted)
       {
         ViewBag.Error = "Invalid username or inactive user";
         return View(model);
@@ -45,12 +45,8 @@ namespace zaldeTia.Controllers
       bool isValid = false;
       if (string.IsNullOrEmpty(user.PasswordHash))
       {
-        // Reset to default password
-        user.PasswordHash = BCrypt.Net.BCrypt.HashPassword("123");
-        user.MustChangePassword = true;
-        _context.SaveChanges();
-
-        ViewBag.Error = "Password reset to default (123). Please login again.";
+        // No password set: an administrator must set or reset one
+        ViewBag.Error = "Invalid username or password";
         return View(model);
       }
 

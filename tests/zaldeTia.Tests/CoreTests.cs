@@ -34,6 +34,11 @@ public class CoreTests(TestApp app)
         Assert.Equal("/CoreUser", added.Headers.Location?.OriginalString);
         Assert.Equal("/Dashboard", await LoginAsync(name, "pw-" + name));
 
+        var noPassword = Tag();
+        await client.PostFormAsync("/CoreUser/CreateEdit", "/CoreUser/CreateEdit", new() { ["UserName"] = noPassword });
+        Assert.Null(await LoginAsync(noPassword, "123"));
+        Assert.Null(app.Db(db => db.CoreUsers.Single(u => u.UserName == noPassword).PasswordHash));
+
         var taken = await client.PostFormAsync("/CoreUser/CreateEdit", "/CoreUser/CreateEdit", new() { ["UserName"] = name, ["Password"] = "x" });
         Assert.Contains("UserName already exists.", await taken.BodyAsync());
 
@@ -61,21 +66,31 @@ public class CoreTests(TestApp app)
         foreach (var action in new[] { "CreateEdit", "ChangePassword", "ResetPassword", "Delete" })
             Assert.Contains($"/CoreUser/{action}/{user.UserId}\"", list);
 
-        var deleted = await client.GetAsync($"/CoreUser/Delete/{user.UserId}");
+        Assert.Equal(HttpStatusCode.MethodNotAllowed, (await client.GetAsync($"/CoreUser/Delete/{user.UserId}")).StatusCode);
+        Assert.False(Read(user.UserId).IsDeleted);
+        var deleted = await client.PostFormAsync("/CoreUser", $"/CoreUser/Delete/{user.UserId}", new());
         Assert.Equal("/CoreUser", deleted.Headers.Location?.OriginalString);
         Assert.True(Read(user.UserId).IsDeleted);
         Assert.DoesNotContain(user.UserName!, await client.GetPageAsync("/CoreUser"));
+        Assert.Null(await LoginAsync(user.UserName!, "pw"));
     }
 
     [Fact]
-    public async Task ResetPassword_Sets123ToBeChangedAtLogin()
+    public async Task ResetPassword_AdminOnly_SetsShownPasswordToBeChangedAtLogin()
     {
         var client = await app.AdminAsync();
         var user = User(Tag(), "pw");
-        var reset = await client.GetAsync($"/CoreUser/ResetPassword/{user.UserId}");
+        var url = $"/CoreUser/ResetPassword/{user.UserId}";
+        Assert.Equal(HttpStatusCode.MethodNotAllowed, (await client.GetAsync(url)).StatusCode);
+        Assert.Equal(HttpStatusCode.Forbidden, (await app.NewClient().PostFormAsync("/CoreUser", url, new())).StatusCode);
+        Assert.Equal("/Dashboard", await LoginAsync(user.UserName!, "pw"));
+
+        var reset = await client.PostFormAsync("/CoreUser", url, new());
         Assert.Equal("/CoreUser", reset.Headers.Location?.OriginalString);
         Assert.True(Read(user.UserId).MustChangePassword);
-        Assert.Equal("/CoreUser/MyPassword", await LoginAsync(user.UserName!, "123"));
+        var shown = System.Text.RegularExpressions.Regex.Match(WebUtility.HtmlDecode(await client.GetPageAsync("/CoreUser")), "Password reset to '([^']+)'").Groups[1].Value;
+        Assert.Null(await LoginAsync(user.UserName!, "123"));
+        Assert.Equal("/CoreUser/MyPassword", await LoginAsync(user.UserName!, shown));
     }
 
     [Fact]

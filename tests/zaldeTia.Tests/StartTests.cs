@@ -77,3 +77,19 @@ public class LoginTests(LoginApp app) : IClassFixture<LoginApp>
         Assert.Equal("/Auth/Login", after.Headers.Location?.OriginalString);
     }
 }
+
+public class NoPasswordApp() : TestApp("zaldetia_test_nopassword")
+{
+    protected override void ConfigureWebHost(Microsoft.AspNetCore.Hosting.IWebHostBuilder builder)
+    {
+        base.ConfigureWebHost(builder);
+        builder.UseSetting("DefaultPassword", "");
+    }
+}
+
+public class NoPasswordTests(NoPasswordApp app) : IClassFixture<NoPasswordApp>
+{
+    [Fact]
+    public void Start_WithoutDefaultPasswordSeedsNoUser() =>
+        Assert.Throws<InvalidOperationException>(() => app.NewClient());
+}

@@ -78,6 +78,12 @@ namespace zaldeTia.Controllers.Core
                 var user = await _context.CoreUsers.FindAsync(model.UserId);
                 if (user == null) return NotFound();
 
+                if (await _context.CoreUsers.AnyAsync(x => x.UserName == model.UserName && x.UserId != model.UserId))
+                {
+                    TempData["Error"] = "UserName already exists.";
+                    return View(model);
+                }
+
                 // UPDATE ONLY EDITABLE FIELDS
                 user.UserName = model.UserName;
                 user.DisplayName = model.DisplayName;
@@ -122,7 +128,7 @@ namespace zaldeTia.Controllers.Core
             var user = await _context.CoreUsers.FindAsync(model.UserId);
             if (user == null) return NotFound();
 
-            bool isValid = BCrypt.Net.BCrypt.Verify(
+            bool isValid = !string.IsNullOrEmpty(user.PasswordHash) && BCrypt.Net.BCrypt.Verify(
                 model.OldPassword,
                 user.PasswordHash
             );
@@ -170,7 +176,7 @@ namespace zaldeTia.Controllers.Core
             if (user == null)
                 return NotFound();
 
-            bool isValid = BCrypt.Net.BCrypt.Verify(
+            bool isValid = !string.IsNullOrEmpty(user.PasswordHash) && BCrypt.Net.BCrypt.Verify(
                 model.OldPassword,
                 user.PasswordHash
             );
@@ -215,6 +221,8 @@ namespace zaldeTia.Controllers.Core
         #endregion
 
         #region ================================     CoreUserController /   DELETE  =====================================
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<IActionResult> Delete(int id)
         {
             var user = await _context.CoreUsers.FindAsync(id);
@@ -233,12 +241,17 @@ namespace zaldeTia.Controllers.Core
         #endregion
 
         #region ================================     CoreUserController /   RESET PASSWORD  ============================
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<IActionResult> ResetPassword(int id)
         {
+            if (HttpContext.Session.GetString("IsAdmin") != bool.TrueString)
+                return StatusCode(StatusCodes.Status403Forbidden);
+
             var user = await _context.CoreUsers.FindAsync(id);
             if (user == null) return NotFound();
 
-            string defaultPassword = "123";
+            string defaultPassword = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(4));
 
             user.PasswordHash = BCrypt.Net.BCrypt.HashPassword(defaultPassword);
             user.MustChangePassword = true;

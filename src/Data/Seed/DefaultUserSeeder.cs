@@ -27,13 +27,13 @@ namespace zaldeTia.Data.Seed
             var username = configuration["DefaultUserName"]
                 ?.Trim();
             var password = configuration["DefaultPassword"];
-            // Missing or blank configuration falls back to the built-in defaults; the account is
-            // flagged to change its password at first sign-in.
+            // A blank user name falls back to "admin"; the password comes from configuration only
+            // (appsettings.json), and the account is flagged to change it at first sign-in.
             if (string.IsNullOrWhiteSpace(username))
                 username = "admin";
 
             if (string.IsNullOrWhiteSpace(password))
-                password = "admin@123";
+                throw new InvalidOperationException("DefaultPassword is not configured.");
 
             // BCrypt uses at most 72 bytes of input, so the limit is counted in UTF-8 bytes, not
             // characters; a 40-character password of 2-byte characters is 80 bytes and is refused.
