@@ -32,6 +32,9 @@ public class FeeTests(TestApp app)
         var id = app.Db(db => db.SchFeeHeads.Single(h => h.FeeHeadName == "feeHead Tuition").FeeHeadId);
         Assert.Contains("Quarterly", await client.GetPageAsync($"/SchFeeHead/Edit/{id}"));
 
+        var blank = await client.PostFormAsync($"/SchFeeHead/Edit/{id}", "/SchFeeHead/Edit", new() { ["FeeHeadId"] = $"{id}", ["FeeHeadName"] = "", ["RecurringType"] = "Yearly" });
+        Assert.Equal(System.Net.HttpStatusCode.OK, blank.StatusCode);
+        Assert.Equal("feeHead Tuition", app.Db(db => db.SchFeeHeads.Single(h => h.FeeHeadId == id).FeeHeadName));
         await client.PostFormAsync($"/SchFeeHead/Edit/{id}", "/SchFeeHead/Edit", new() { ["FeeHeadId"] = $"{id}", ["FeeHeadName"] = "feeHead Tuition2", ["RecurringType"] = "Yearly", ["DisplayOrder"] = "3", ["IsActive"] = "true" });
         var head = app.Db(db => db.SchFeeHeads.Single(h => h.FeeHeadId == id));
         Assert.Equal(("feeHead Tuition2", "Yearly", false), (head.FeeHeadName, head.RecurringType, head.IsRefundable));
@@ -65,12 +68,25 @@ public class FeeTests(TestApp app)
         Assert.Contains("feeT One", list);
         Assert.DoesNotContain("feeT Other", list);
 
+        var oldYear = app.Db(db =>
+        {
+            var year = db.SchAcademicYears.Add(new SchAcademicYear { AcademicYearName = "feeT 1999", StartDate = new DateTime(1999, 4, 1), EndDate = new DateTime(2000, 3, 31) }).Entity;
+            db.SaveChanges();
+            return year.AcademicYearId;
+        });
+        var old = Template(oldYear, classId, "feeT Old");
+        app.Db(db => db.SchFeeTemplates.Where(t => t.FeeTemplateId == old).ExecuteUpdate(u => u.SetProperty(t => t.IsDefault, true)));
         var id = rows["feeT One"].FeeTemplateId;
-        await client.PostFormAsync($"/SchFeeTemplate/Edit/{id}", $"/SchFeeTemplate/Edit/{id}", new() { ["FeeTemplateId"] = $"{id}", ["ClassId"] = $"{classId}", ["TemplateName"] = "feeT First", ["IsDefault"] = "true" });
+        Task Edit(int cls) => client.PostFormAsync($"/SchFeeTemplate/Edit/{id}", $"/SchFeeTemplate/Edit/{id}", new() { ["FeeTemplateId"] = $"{id}", ["ClassId"] = $"{cls}", ["TemplateName"] = "feeT First", ["IsDefault"] = "true" });
+        await Edit(classId);
         await client.PostFormAsync("/SchFeeTemplate", $"/SchFeeTemplate/ToggleStatus/{id}", new());
         var edited = app.Db(db => db.SchFeeTemplates.AsNoTracking().Single(t => t.FeeTemplateId == id));
         Assert.Equal(("feeT First", true, false), (edited.TemplateName, edited.IsDefault, edited.IsActive));
         Assert.False(app.Db(db => db.SchFeeTemplates.Single(t => t.TemplateName == "feeT Two").IsDefault));
+        Assert.True(app.Db(db => db.SchFeeTemplates.Single(t => t.FeeTemplateId == old).IsDefault));
+
+        await Edit(other);
+        Assert.False(app.Db(db => db.SchFeeTemplates.Single(t => t.TemplateName == "feeT Other").IsDefault));
     }
 
     [Fact]
@@ -111,6 +127,8 @@ public class FeeTests(TestApp app)
         await client.PostFormAsync(index, "/SchFeeStructure/DeleteFeeHead", new() { ["id"] = $"{ids[1]}" });
         var rows = app.Db(db => db.SchFeeStructures.Where(s => s.TemplateId == templateId).OrderBy(s => s.FeeHeadId).AsEnumerable().Select(s => (s.Amount, s.IsActive)).ToList());
         Assert.Equal([(1100m, false), (250m, false)], rows);
+        await client.PostFormAsync(dialog, "/SchFeeStructure/Save", Save(h2, "250"));
+        Assert.True(app.Db(db => db.SchFeeStructures.Single(s => s.FeeStructureId == ids[1]).IsActive));
 
         var global = Template(yearId, null, "feeS Global", false, 40m);
         var globalRow = app.Db(db => db.SchFeeStructures.Single(s => s.TemplateId == global).FeeStructureId);
@@ -134,8 +152,11 @@ public class FeeTests(TestApp app)
         var classId = ClassOf(a);
         var templateId = Template(yearId, classId, "feeA Annual", true, 1200m, 300m);
         var empty = Template(yearId, classId, "feeA Empty");
+        Template(yearId, null, "feeA Global");
 
-        Assert.Contains("\"templateName\":\"feeA Annual\"", await client.GetPageAsync($"/SchFeeTemplateApply/GetTemplates?academicYearId={yearId}&classId={classId}"));
+        var offered = await client.GetPageAsync($"/SchFeeTemplateApply/GetTemplates?academicYearId={yearId}&classId={classId}");
+        Assert.Contains("\"templateName\":\"feeA Annual\"", offered);
+        Assert.Contains("\"templateName\":\"feeA Global\"", offered);
         Task<HttpResponseMessage> Apply(int template, bool all = false, bool overwrite = false) => client.PostFormAsync("/SchFeeTemplateApply", "/SchFeeTemplateApply/Apply",
             new() { ["AcademicYearId"] = $"{yearId}", ["ClassId"] = $"{classId}", ["TemplateId"] = $"{template}", ["ApplyAllClasses"] = $"{all}", ["OverwriteExisting"] = $"{overwrite}" });
         List<(int, decimal)> Ledger() => app.Db(db => db.SchStudentLedgers.Where(l => l.TemplateId == templateId).OrderBy(l => l.StudentId)
@@ -159,8 +180,10 @@ public class FeeTests(TestApp app)
     {
         var client = await app.AdminAsync();
         var student = TestData.Student(app, "feeD");
-        var templateId = Template(TestData.Year(app), ClassOf(student), "feeD Term", true, 500m, 250m);
+        var templateId = Template(TestData.Year(app), ClassOf(student), "feeD Term", true, 500m, 250m, 40m);
+        app.Db(db => db.SchFeeStructures.Where(s => s.TemplateId == templateId && s.Amount == 40m).ExecuteUpdate(u => u.SetProperty(s => s.IsActive, false)));
 
+        Assert.Equal("/Auth/Login", (await app.NewClient().GetAsync("/StudentDebit/SearchStudent?term=R-feeD")).Headers.Location?.OriginalString);
         Assert.Contains($"\"studentId\":{student.StudentId},", await client.GetPageAsync("/StudentDebit/SearchStudent?term=R-feeD"));
         Assert.Contains("feeD Term", await client.GetPageAsync($"/StudentDebit/GetTemplatesForStudent?studentId={student.StudentId}"));
         Assert.Equal(750m, decimal.Parse(await client.GetPageAsync($"/StudentDebit/GetTemplateAmount?templateId={templateId}"), System.Globalization.CultureInfo.InvariantCulture));

@@ -646,7 +646,7 @@ namespace zaldeTia.Controllers.School
         {
             if (ledgerId <= 0) { return Json(new { success = false, message = "Invalid ledger id" }); }
 
-            await _ledgerService.DeleteLedgerAsync(ledgerId, userId: 1);
+            await _ledgerService.DeleteLedgerAsync(ledgerId, userId: int.TryParse(HttpContext.Session.GetString("UserId"), out var uid) ? uid : 0);
             return Json(new { success = true, message = "Ledger entry deleted successfully" });
         }
     }

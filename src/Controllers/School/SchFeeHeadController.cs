@@ -141,6 +141,22 @@ namespace zaldeTia.Controllers.School
         [ValidateAntiForgeryToken]
         public async Task<IActionResult> Edit(FeeHeadCreateVM vm)
         {
+            if (!ModelState.IsValid)
+            {
+                ViewBag.RecurringTypes = new string[] { "On Demand", "Monthly",
+        "Quarterly", "Half Yearly", "Yearly" };
+                return View(vm);
+            }
+
+            if (await _context.SchFeeHeads.AnyAsync(x =>
+                            x.FeeHeadName == vm.FeeHeadName && !x.IsDeleted && x.FeeHeadId != vm.FeeHeadId))
+            {
+                TempData["Error"] = "Fee Head already exists !";
+                ViewBag.RecurringTypes = new string[] { "On Demand", "Monthly",
+        "Quarterly", "Half Yearly", "Yearly" };
+                return View(vm);
+            }
+
             var entity = await _context.SchFeeHeads.FindAsync(vm.FeeHeadId);
             if (entity == null) return NotFound();
 

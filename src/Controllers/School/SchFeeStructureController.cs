@@ -84,9 +84,9 @@ public class SchFeeStructureController : BaseSchoolController
                     IsActive = x.IsActive
                 })
                 .ToListAsync();
-            // The total adds every row on the template, inactive ones included. For example, rows
-            // of 500 and 300 with the 300 switched off still give 800.
-            vm.TotalAmount = vm.FeeStructures.Sum(x => x.Amount);
+            // The total adds the active rows only, as applying the template does. For example, rows
+            // of 500 and 300 with the 300 switched off give 500.
+            vm.TotalAmount = vm.FeeStructures.Where(x => x.IsActive).Sum(x => x.Amount);
         }
 
         return View(vm);
@@ -111,8 +111,8 @@ public class SchFeeStructureController : BaseSchoolController
         }
         else
         {
-            // An update leaves IsActive as it is, so saving over a switched-off or deactivated
-            // head keeps it inactive.
+            // Saving a head again makes its row active, so a deleted head can be added back.
+            existing.IsActive = true;
             existing.Amount = amount;
             existing.IsMandatory = isMandatory;
             existing.DisplayOrder = displayOrder;

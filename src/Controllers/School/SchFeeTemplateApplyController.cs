@@ -30,10 +30,10 @@ namespace zaldeTia.Controllers.School
         [HttpGet]
         public async Task<IActionResult> GetTemplates(int academicYearId, int classId)
         {
-            // Returns only active templates that match both the year and the class. The Index page
-            // starts with an empty template list and fills it from this call.
+            // Returns only active templates of the year for the class or for all classes (global).
+            // The Index page starts with an empty template list and fills it from this call.
             var templates = await _context.SchFeeTemplates
-                .Where(x => x.AcademicYearId == academicYearId && x.ClassId == classId && x.IsActive)
+                .Where(x => x.AcademicYearId == academicYearId && (x.ClassId == classId || x.IsGlobal) && x.IsActive)
                 .OrderBy(x => x.TemplateName)
                 .Select(x => new { x.FeeTemplateId, x.TemplateName })
                 .ToListAsync();

@@ -275,6 +275,12 @@ namespace zaldeTia.Controllers.School
             if (id != vm.FeeTemplateId)
                 return BadRequest();
 
+            // Same rule as Create: trimmed, lowercased names are unique within the template's year.
+            var name = (vm.TemplateName ?? "").Trim().ToLower();
+            var yearId = await _context.SchFeeTemplates.Where(x => x.FeeTemplateId == id).Select(x => x.AcademicYearId).FirstOrDefaultAsync();
+            if (await _context.SchFeeTemplates.AnyAsync(x => x.FeeTemplateId != id && x.AcademicYearId == yearId && x.TemplateName.Trim().ToLower() == name))
+                ModelState.AddModelError("TemplateName", "Template name already exists for this academic year.");
+
             if (!ModelState.IsValid)
             {
                 vm.ClassList = await _context.SchClasses
@@ -294,11 +300,11 @@ namespace zaldeTia.Controllers.School
             if (entity == null)
                 return NotFound();
 
-            // Reset default if required
-            if (vm.IsDefault && !entity.IsDefault)
+            // Reset other defaults of the same year and class (global: no class); this row is set again below
+            if (vm.IsDefault)
             {
                 var others = await _context.SchFeeTemplates
-                    .Where(x => x.ClassId == vm.ClassId && x.IsDefault)
+                    .Where(x => x.AcademicYearId == entity.AcademicYearId && x.ClassId == vm.ClassId && x.IsDefault)
                     .ToListAsync();
 
                 foreach (var item in others)
@@ -306,7 +312,7 @@ namespace zaldeTia.Controllers.School
             }
 
             entity.ClassId = vm.ClassId;
-            entity.TemplateName = vm.TemplateName;
+            entity.TemplateName = vm.TemplateName.Trim();
             entity.Description = vm.Description;
             entity.IsDefault = vm.IsDefault;
 

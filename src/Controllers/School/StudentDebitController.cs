@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Mvc;
 
 namespace zaldeTia.Controllers.School
 {
-    public class StudentDebitController : Controller
+    public class StudentDebitController : SecureController
     {
         private readonly IStudentLedgerService _ledgerService;
         private readonly IStudentService _studentService;

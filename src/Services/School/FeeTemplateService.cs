@@ -39,12 +39,12 @@ public class FeeTemplateService : IFeeTemplateService
     }
 
     /// <summary>
-    /// Sums every fee line of the template, as the debit applied from it does.
+    /// Sums the template's active fee lines, as the debit applied from it does.
     /// </summary>
     public async Task<decimal> GetTotalAmountAsync(int templateId)
     {
         return await _context.SchFeeStructures
-            .Where(x => x.TemplateId == templateId)
+            .Where(x => x.TemplateId == templateId && x.IsActive)
             .SumAsync(x => x.Amount);
     }
 }

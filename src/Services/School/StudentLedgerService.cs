@@ -14,7 +14,7 @@ namespace zaldeTia.Services.School
         }
 
         /// <summary>
-        /// Adds one debit row for the sum of all the template's fee lines. An empty template sums
+        /// Adds one debit row for the sum of the template's active fee lines. An empty template sums
         /// to 0 and still records a zero debit.
         /// </summary>
         public async Task ApplyFeeTemplateToStudentAsync(int studentId, int templateId, int userId)
@@ -32,7 +32,7 @@ namespace zaldeTia.Services.School
 
             // 2. Calculate Total Fee Amount
             var totalAmount = await _context.SchFeeStructures
-                .Where(x => x.TemplateId == templateId)
+                .Where(x => x.TemplateId == templateId && x.IsActive)
                 .SumAsync(x => x.Amount);
 
             // 3. Create Demand Entry (Debit)
