@@ -57,7 +57,7 @@ public class SchoolMasterTests(TestApp app)
         var pair = Add(new SchClassSection { ClassId = id, SchSection = new SchSection { SectionName = "Q-" + name, IsActive = true } });
         await Post(client, $"/SchClass/Delete/{id}", new(), "/SchClass");
         Assert.Contains("Cannot delete class with sections assigned.", await client.GetPageAsync("/SchClass"));
-        Unpair(pair);
+        app.Db(db => { db.SchClassSections.Find(pair.ClassSectionId)!.IsDeleted = true; return db.SaveChanges(); });
         await Post(client, $"/SchClass/Delete/{id}", new(), "/SchClass");
         Assert.True(app.Db(db => db.SchClasses.Find(id)!.IsDeleted));
         Assert.DoesNotContain(name + "x", await client.GetPageAsync("/SchClass"));
@@ -149,6 +149,8 @@ public class SchoolMasterTests(TestApp app)
         await Post(client, $"/SchClassTeacherMapping/CreateEdit/{id}", form);
         Assert.Equal(t2.TeacherId, app.Db(db => db.SchClassTeachers.Find(id)!.TeacherId));
 
+        Assert.Equal(System.Net.HttpStatusCode.MethodNotAllowed, (await client.GetAsync($"/SchClassTeacherMapping/Delete/{id}")).StatusCode);
+        Assert.NotNull(app.Db(db => db.SchClassTeachers.Find(id)));
         await Post(client, $"/SchClassTeacherMapping/Delete/{id}", new(), "/SchClassTeacherMapping");
         Assert.Null(app.Db(db => db.SchClassTeachers.Find(id)));
     }

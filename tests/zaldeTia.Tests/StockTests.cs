@@ -184,6 +184,13 @@ public class StockTests(TestApp app)
 
         var items = await (await Distribute(client, classId, null)).BodyAsync();
         Assert.Contains($"<option value=\"{pencil}\" data-stock=\"20.00\">i8 Pencil</option>", items);
+        var twice = await client.PostFormAsync("/SchStockDistribution/Create", "/SchStockDistribution/Save", new()
+        {
+            ["DistributionDate"] = DateTime.Today.ToString("yyyy-MM-dd"), ["AcademicYearId"] = TestData.Year(app).ToString(), ["ClassId"] = classId.ToString(),
+            ["Items[0].ItemId"] = $"{book}", ["Items[0].Quantity"] = "6", ["Items[1].ItemId"] = $"{book}", ["Items[1].Quantity"] = "6"
+        });
+        Assert.Equal("/SchStockDistribution/Create", twice.Headers.Location?.OriginalString);
+        Assert.Equal(10m, app.Db(db => db.SchItems.Single(x => x.ItemId == book).OpStock));
         var saved = await client.PostFormAsync("/SchStockDistribution/Create", "/SchStockDistribution/Save", new()
         {
             ["DistributionDate"] = DateTime.Today.ToString("yyyy-MM-dd"), ["AcademicYearId"] = TestData.Year(app).ToString(), ["ClassId"] = classId.ToString(),
@@ -232,7 +239,7 @@ public class StockTests(TestApp app)
 
         var later = await client.GetPageAsync($"/SchStkStatement?itemId={item}&fromDate={DateTime.Today:yyyy-MM-dd}");
         Assert.DoesNotContain("i8-st-inv", later);
-        Assert.Contains("-4.00", later);
+        Assert.Contains("<td class=\"num\">0.00</td><td class=\"num\">4.00</td><td class=\"num\">6.00</td>", later);
 
         Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("/SchStkStatement?itemId=999999")).StatusCode);
     }

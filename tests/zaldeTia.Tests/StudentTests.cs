@@ -56,6 +56,12 @@ public class StudentTests(TestApp app)
         Assert.Equal(before + 1, Directory.GetFiles(uploads).Length);
         Assert.Contains("New adm1", await client.GetPageAsync("/SchStudent"));
 
+        fields["RegnNo"] = "P-adm1";
+        var page = await PostFileAsync(client, "/SchStudent/Create", "/SchStudent/Create", fields, "Photo", "<p>"u8.ToArray(), "me.html");
+        Assert.Contains("Photo must be a .jpg, .jpeg, .png or .gif image.", await page.BodyAsync());
+        Assert.Equal(before + 1, Directory.GetFiles(uploads).Length);
+        Assert.False(app.Db(db => db.SchStudents.Any(s => s.RegnNo == "P-adm1")));
+
         fields["RegnNo"] = "R-adm1";
         var dup = await PostFileAsync(client, "/SchStudent/Create", "/SchStudent/Create", fields, "Photo", [1], "x.png");
         var dupPage = await dup.BodyAsync();
@@ -161,7 +167,9 @@ public class StudentTests(TestApp app)
         string[] header = ["RegnNo", "StudentName", "Gender", "Class", "Section", "AcademicYear", "FatherName", "FatherContact", "MotherName", "GuardianName", "Address01", "City", "Pincode", "DateOfBirth"];
         var file = Sheet(["NOTE:", "text"], header,
             ["I-imp1", "Imported imp1", "Male", "C-imp1", "S-imp1", "2026-27", "F", "9800", "M", "G", "Street 1", "Goa", "403001", "03/05/2019"],
-            ["R-imp1", "", "Male", "C-imp1", "S-imp1", "2026-27", "F", "9800", "M", "G", "Street 1", "Goa", "403001"]);
+            ["R-imp1", "", "Male", "C-imp1", "S-imp1", "2026-27", "F", "9800", "M", "G", "Street 1", "Goa", "403001"],
+            ["I-imp1", "Again imp1", "Male", "C-imp1", "S-imp1", "2026-27", "F", "9800", "M", "G", "Street 1", "Goa", "403001"],
+            ["X-imp1", "Nowhere imp1", "Male", "C-none", "S-imp1", "1999-00", "F", "9800", "M", "G", "Street 1", "Goa", "403001"]);
         var uploaded = await PostFileAsync(client, "/SchStudent/Import", "/SchStudent/Import", new(), "ExcelFile", file, "students.xlsx");
         var previewUrl = uploaded.Headers.Location!.OriginalString;
         Assert.StartsWith("/SchStudent/ImportPreview?batchId=", previewUrl);
@@ -171,7 +179,8 @@ public class StudentTests(TestApp app)
 
         await client.GetAsync("/SchStudent/DownloadImportErrors");
         var errors = await client.GetAsync("/SchStudent/DownloadImportErrors");
-        Assert.Equal([["RowNo", "RegnNo", "Error"], ["4", "R-imp1", "StudentName required, Duplicate RegnNo"]],
+        Assert.Equal([["RowNo", "RegnNo", "Error"], ["4", "R-imp1", "StudentName required, Duplicate RegnNo"], ["5", "I-imp1", "Duplicate RegnNo"],
+            ["6", "X-imp1", "Class-Section not found, AcademicYear not found"]],
             ReadSheet(await errors.Content.ReadAsByteArrayAsync()));
 
         var confirmed = await client.PostFormAsync(previewUrl, "/SchStudent/ConfirmImport", new() { ["batchId"] = previewUrl.Split('=')[1] });

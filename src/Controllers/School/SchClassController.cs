@@ -160,8 +160,8 @@ namespace zaldeTia.Controllers.School
             if (entity == null)
                 return NotFound();
 
-            // Check if class is being used in sections
-            if (entity.SchClassSections != null && entity.SchClassSections.Any())
+            // Check if class is being used in sections (soft-deleted pairings do not count)
+            if (entity.SchClassSections != null && entity.SchClassSections.Any(x => !x.IsDeleted))
             {
                 TempData["Error"] = "Cannot delete class with sections assigned.";
                 return RedirectToAction("Index");

@@ -139,6 +139,8 @@ namespace zaldeTia.Controllers.School
             return RedirectToAction(nameof(Index));
         }
         // ================= DELETE =================
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<IActionResult> Delete(int id)
         {
             var entity = await _context.SchClassTeachers.FindAsync(id);

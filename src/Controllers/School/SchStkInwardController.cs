@@ -52,7 +52,7 @@ namespace zaldeTia.Controllers.School
         // 📌 Create GET
         public IActionResult Create()
         {
-            ViewBag.Items = _db.SchItems.OrderBy(x => x.ItemName).ToList();
+            ViewBag.Items = _db.SchItems.Where(x => x.IsActive).OrderBy(x => x.ItemName).ToList();
             var vm = new SchStkInwardCreateVM
             {
                 InwardDate = DateTime.Today
@@ -84,7 +84,7 @@ namespace zaldeTia.Controllers.School
             }
             if (!ModelState.IsValid)
             {
-                ViewBag.Items = _db.SchItems.OrderBy(x => x.ItemName).ToList();
+                ViewBag.Items = _db.SchItems.Where(x => x.IsActive).OrderBy(x => x.ItemName).ToList();
                 return View(vm);
             }
 
@@ -101,8 +101,8 @@ namespace zaldeTia.Controllers.School
 
             _db.SchStkInwards.Add(master);
             // The master row is saved first so the database assigns InwardId before the item lines
-            // are built. The two saves are separate, so a failure on the second leaves a receipt
-            // with no lines.
+            // are built. Both saves share one transaction, so a failure on the second leaves no receipt.
+            using var transaction = _db.Database.BeginTransaction();
             _db.SaveChanges();
 
             foreach (var it in vm.Items)
@@ -121,6 +121,7 @@ namespace zaldeTia.Controllers.School
             }
 
             _db.SaveChanges();
+            transaction.Commit();
             ViewBag.Items = _db.SchItems.OrderBy(x => x.ItemName).ToList();
             return RedirectToAction(nameof(Index));
         }

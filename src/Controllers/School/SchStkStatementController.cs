@@ -57,10 +57,11 @@ namespace zaldeTia.Controllers.School
                                     .ToList();
 
             // 🔥 Correct Balance Calculation
-            decimal balance = 0;
+            // With a fromDate set, the running balance starts from the receipts less issues before it.
+            decimal balance = fromDate.HasValue
+                ? inwardData.Concat(distData).Where(x => x.TxnDate < fromDate.Value).Sum(x => x.InQty - x.OutQty)
+                : 0;
 
-            // The running balance starts at zero and counts only the rows kept by the date
-            // filters, so with a fromDate set it leaves out anything issued or received earlier.
             foreach (var row in data)
             {
                 balance += (row.InQty - row.OutQty);

@@ -172,10 +172,9 @@ namespace zaldeTia.Controllers.School
                     .Select(x => x.OpStock)
                     .FirstOrDefaultAsync();
 
-                // Each line must be from 1 to the stored stock. Lines are checked one at a time,
-                // so two lines for the same item are each compared with the full stock. For
-                // example, 6 and 6 against a stock of 10 both pass.
-                if (item.Quantity <= 0 || item.Quantity > available)
+                // Each line must be at least 1, and the lines for one item together must not pass
+                // the stored stock. For example, 6 and 6 against a stock of 10 are refused.
+                if (item.Quantity <= 0 || vm.Items.Where(x => x.ItemId == item.ItemId).Sum(x => x.Quantity) > available)
                 {
                     TempData["Error"] = $"Insufficient stock for {item.ItemName}. Available: {available}";
                     return RedirectToAction("Create");
@@ -194,7 +193,8 @@ namespace zaldeTia.Controllers.School
 
             _context.SchStockDistributions.Add(distribution);
             // This first save generates StockDistributionId, which the item rows below need as
-            // their foreign key. The header is committed even if the item save fails later.
+            // their foreign key. Both saves share one transaction, so a failed item save leaves no header.
+            using var transaction = await _context.Database.BeginTransactionAsync();
             await _context.SaveChangesAsync();
 
             foreach (var item in vm.Items)
@@ -221,6 +221,7 @@ namespace zaldeTia.Controllers.School
 
             // The item rows and all stock decrements are written together in this one save.
             await _context.SaveChangesAsync();
+            await transaction.CommitAsync();
 
             TempData["Success"] = "Stock distributed successfully.";
             return RedirectToAction("Index");

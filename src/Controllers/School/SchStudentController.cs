@@ -71,6 +71,16 @@ namespace zaldeTia.Controllers.School
 
             if (vm.Photo != null && vm.Photo.Length > 0)
             {
+                // Only image files are kept: the folder is served as it is, so another extension
+                // such as .html would be served as a page.
+                if (!new[] { ".jpg", ".jpeg", ".png", ".gif" }.Contains(Path.GetExtension(vm.Photo.FileName).ToLowerInvariant()))
+                {
+                    TempData["Error"] = "Photo must be a .jpg, .jpeg, .png or .gif image.";
+                    vm.ClassSectionList = BuildStudentCreateVM().ClassSectionList;
+                    vm.AcademicYears = BuildStudentCreateVM().AcademicYears;
+                    return View(vm);
+                }
+
                 string uploadPath = Path.Combine(Directory.GetCurrentDirectory(), "wwwroot/uploads/students");
 
                 Directory.CreateDirectory(uploadPath);
@@ -288,6 +298,7 @@ namespace zaldeTia.Controllers.School
 
             var batchId = Guid.NewGuid();
             var existingRegNos = _context.SchStudents
+                .Where(x => !x.IsDeleted)
                 .Select(x => x.RegnNo)
                 .ToHashSet();
 
@@ -360,9 +371,13 @@ namespace zaldeTia.Controllers.School
 
                 if (string.IsNullOrWhiteSpace(section))
                     errors.Add("Section required");
+                else if (!_context.SchClassSections.Any(x => x.SchClass.ClassName == className && x.SchSection.SectionName == section))
+                    errors.Add("Class-Section not found");
 
                 if (string.IsNullOrWhiteSpace(academicYear))
                     errors.Add("AcademicYear required");
+                else if (!_context.SchAcademicYears.Any(x => x.AcademicYearName == academicYear))
+                    errors.Add("AcademicYear not found");
 
                 if (string.IsNullOrWhiteSpace(fatherContact))
                     errors.Add("Contact required");
@@ -387,6 +402,7 @@ namespace zaldeTia.Controllers.School
 
                 if (existingRegNos.Contains(regNo))
                     errors.Add("Duplicate RegnNo");
+                existingRegNos.Add(regNo);
 
                 // -------- SAVE TEMP --------
                 _context.SchStudentImportTemps.Add(new SchStudentImportTemp
