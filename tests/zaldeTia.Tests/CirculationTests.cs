@@ -103,6 +103,12 @@ public class CirculationTests(TestApp app)
         var report = await client.GetPageAsync("/LibReport/Overdue");
         Assert.Contains("<td>A-co1-1</td><td>Title co1</td><td>Student co1</td>", report);
         Assert.Contains($"{Today.AddDays(-5):dd-MM-yyyy}</td><td class=\"num\">5</td>", report);
+
+        app.Db(db => db.LibBookIssues.Where(i => i.MemberId == member).ExecuteUpdate(u => u.SetProperty(i => i.FineAmount, 7.5m)));
+        var (fines, dues) = app.Db(db => (db.LibBookIssues.Count(i => i.FineAmount > 0 && !i.IsDeleted), db.LibBookIssues.Where(i => i.FineAmount > 0 && !i.IsDeleted).Sum(i => i.FineAmount)));
+        var home = await client.GetPageAsync("/LibraryHome");
+        Assert.Contains($"<strong>{fines}</strong><span>Fines collected</span>", home);
+        Assert.Contains($"<strong>{dues:N2}</strong><span>Dues</span>", home);
     }
 
     [Fact]

@@ -97,6 +97,9 @@ namespace zaldeTia.Controllers.Library
                 // numbers already taken.
                 await strategy.ExecuteAsync(async () =>
                 {
+                    // A retry starts from a clean context, so rows added by a failed attempt are not added twice.
+                    _context.ChangeTracker.Clear();
+
                     // Serializable isolation keeps the config rows and the range of existing
                     // accession numbers read here locked until commit, so two concurrent requests
                     // cannot hand out the same numbers.

@@ -30,8 +30,8 @@ namespace zaldeTia.Controllers.Library
                 OverdueIssues = await _context.LibBookIssues.AsNoTracking().CountAsync(x => !x.IsDeleted && x.Status == "Open" && x.DueDate.Date < today),
                 TotalFinesCollected = await _context.LibBookIssues.AsNoTracking().Where(x => x.FineAmount > 0)
                     .CountAsync(x => !x.IsDeleted),
-                TotalDuesAmount = await _context.LibBookIssues.AsNoTracking().Where(x => x.FineAmount > 0)
-                    .CountAsync(x => !x.IsDeleted),
+                TotalDuesAmount = await _context.LibBookIssues.AsNoTracking().Where(x => x.FineAmount > 0 && !x.IsDeleted)
+                    .SumAsync(x => x.FineAmount),
                 TotalPublishers = await _context.LibPublishers.AsNoTracking().CountAsync(x => !x.IsDeleted),
                 TotalPublications = await _context.LibBookTitles.AsNoTracking()
                     .CountAsync(x => !x.IsDeleted)

@@ -8,7 +8,7 @@ public class LibraryDashboardVM
     public int BooksReturnedToday { get; set; }
     public int OverdueIssues { get; set; }
     public int TotalFinesCollected { get; set; }
-    public int TotalDuesAmount { get; set; }
+    public decimal TotalDuesAmount { get; set; }
     public int TotalPublishers { get; set; }
     public int TotalPublications { get; set; }
     public List<LibraryRecentActivityVM> RecentActivity { get; set; } = new();
