@@ -277,7 +277,8 @@ namespace zaldeTia.Controllers.School
 
             // Same rule as Create: trimmed, lowercased names are unique within the template's year.
             var name = (vm.TemplateName ?? "").Trim().ToLower();
-            var yearId = await _context.SchFeeTemplates.Where(x => x.FeeTemplateId == id).Select(x => x.AcademicYearId).FirstOrDefaultAsync();
+            // FindAsync tracks the row, so the FindAsync below answers from the context without a second query.
+            var yearId = (await _context.SchFeeTemplates.FindAsync(id))?.AcademicYearId;
             if (await _context.SchFeeTemplates.AnyAsync(x => x.FeeTemplateId != id && x.AcademicYearId == yearId && x.TemplateName.Trim().ToLower() == name))
                 ModelState.AddModelError("TemplateName", "Template name already exists for this academic year.");
 
