@@ -1,9 +1,10 @@
-using Microsoft.EntityFrameworkCore.Metadata;
+using zaldeTia.Data;
+using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace zaldeTia.Migrations
 {
-    [global::Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(zaldeTia.Data.ErpDbContext))]
+    [DbContext(typeof(ErpDbContext))]
     [Migration("20261116070322_LibraryCoreDemo")]
     public partial class LibraryCoreDemo : Migration
     {
