@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using zaldeTia.Data;
-using zaldeTia.Data.Tables.Library;
 
 namespace zaldeTia.Controllers.Library
 {

@@ -1,4 +1,3 @@
-using zaldeTia.Controllers;
 using Microsoft.AspNetCore.Mvc.Filters;
 
 namespace zaldeTia.Controllers.Library

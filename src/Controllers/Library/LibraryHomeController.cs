@@ -1,4 +1,3 @@
-using zaldeTia.Controllers.Library;
 using zaldeTia.Data;
 using zaldeTia.ViewModels.Library;
 using Microsoft.AspNetCore.Mvc;

@@ -1,6 +1,5 @@
 using zaldeTia.Data;
 using zaldeTia.Data.Tables.School;
-using zaldeTia.ViewModels.Core;
 using zaldeTia.ViewModels.School;
 
 using Microsoft.AspNetCore.Mvc;

@@ -3,7 +3,6 @@ using zaldeTia.Data;
 using zaldeTia.ViewModels.School;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
-using X.PagedList;
 using X.PagedList.Extensions;
 
 namespace zaldeTia.Controllers.School

@@ -1,5 +1,4 @@
 using zaldeTia.Data;
-using zaldeTia.Data.Tables.School;
 using zaldeTia.ViewModels.School;
 using Microsoft.AspNetCore.Mvc;
 

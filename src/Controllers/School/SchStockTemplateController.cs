@@ -1,7 +1,6 @@
 using zaldeTia.Data;
 using zaldeTia.Data.Tables.School;
 using zaldeTia.ViewModels.School;
-using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.EntityFrameworkCore;

@@ -7,7 +7,6 @@ using zaldeTia.Data.Tables.School;
 using zaldeTia.ViewModels.School;
 using DocumentFormat.OpenXml;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using X.PagedList;
 using System.Text.Json;
 using System.Globalization;
 

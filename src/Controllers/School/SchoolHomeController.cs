@@ -1,8 +1,5 @@
 using zaldeTia.Data;
-using zaldeTia.Data.Tables.School;
-using zaldeTia.ViewModels.School;
 using Microsoft.AspNetCore.Mvc;
-using Microsoft.EntityFrameworkCore;
 
 namespace zaldeTia.Controllers.School
 {

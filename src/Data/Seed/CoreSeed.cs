@@ -1,4 +1,3 @@
-using Microsoft.EntityFrameworkCore;
 using System.Linq;
 using zaldeTia.Data.Tables.Core;
 

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Linq;
-using BCrypt.Net;
 using zaldeTia.Data.Tables.Core;
 
 namespace zaldeTia.Data.Seed

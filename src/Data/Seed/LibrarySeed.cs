@@ -1,7 +1,6 @@
 using System.Linq;
 using zaldeTia.Data.Tables.Core;
 using zaldeTia.Data.Tables.Library;
-using Microsoft.EntityFrameworkCore;
 
 namespace zaldeTia.Data.Seed;
 

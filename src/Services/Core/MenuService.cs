@@ -1,6 +1,5 @@
 using zaldeTia.Data;
 using zaldeTia.ViewModels.Core;
-using Microsoft.EntityFrameworkCore;
 
 namespace zaldeTia.Services.Core
 {

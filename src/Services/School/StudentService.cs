@@ -1,5 +1,4 @@
 using zaldeTia.Data;
-using zaldeTia.Data.Tables.School;
 using Microsoft.EntityFrameworkCore;
 
 namespace zaldeTia.Services.School

@@ -8,9 +8,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Npgsql;
 using Microsoft.EntityFrameworkCore;
-using DocumentFormat.OpenXml.Office2010.Excel;
 using System.Linq;
-using DocumentFormat.OpenXml.Office2010.PowerPoint;
 
 namespace zaldeTia.Controllers.School.Reports
 {
