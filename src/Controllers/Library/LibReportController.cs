@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.EntityFrameworkCore;
 using zaldeTia.Data;
 
@@ -51,7 +52,7 @@ public class LibReportController : LibraryBaseController
         ViewData["PageTitle"] = "Member History";
         // The dropdown lists only active members, but a memberId passed directly still loads that
         // member's history.
-        ViewBag.Members = await _context.LibMembers.Where(x=>x.IsActive).OrderBy(x=>x.MemberName).Select(x=>new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem { Value = x.MemberId.ToString(), Text = x.MemberName + " " + (x.MemberNo ?? "") }).ToListAsync();
+        ViewBag.Members = await _context.LibMembers.Where(x=>x.IsActive).OrderBy(x=>x.MemberName).Select(x=>new SelectListItem { Value = x.MemberId.ToString(), Text = x.MemberName + " " + (x.MemberNo ?? "") }).ToListAsync();
         // With no member chosen, the view gets an empty list and the picker.
         if (memberId == null) return View(new List<dynamic>());
         var rows = await _context.LibBookIssues.Where(x=>!x.IsDeleted && x.MemberId == memberId).Include(x=>x.Accession).ThenInclude(x=>x!.BookTitle).OrderByDescending(x=>x.IssueDate).Select(x=>new { x.IssueDate, x.DueDate, x.ReturnDate, Book = x.Accession!=null && x.Accession.BookTitle!=null ? x.Accession.BookTitle.Title : "", x.Status, x.FineAmount }).ToListAsync();

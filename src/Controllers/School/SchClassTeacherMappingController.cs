@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.EntityFrameworkCore;
 using zaldeTia.Data;
 using zaldeTia.Data.Tables.School;
@@ -158,7 +159,7 @@ namespace zaldeTia.Controllers.School
         {
             vm.Teachers = await _context.SchTeachers
                 .Where(x => x.IsActive)
-                .Select(x => new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem
+                .Select(x => new SelectListItem
                 {
                     Value = x.TeacherId.ToString(),
                     Text = x.TeacherName
@@ -170,7 +171,7 @@ namespace zaldeTia.Controllers.School
              on cs.ClassId equals c.ClassId
          join s in _context.SchSections
              on cs.SectionId equals s.SectionId
-         select new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem
+         select new SelectListItem
          {
              Value = cs.ClassSectionId.ToString(),
              Text = c.ClassName + " - " + s.SectionName
@@ -179,7 +180,7 @@ namespace zaldeTia.Controllers.School
 
             vm.AcademicYears = await _context.SchAcademicYears
                 .Where(x => x.IsActive)
-                .Select(x => new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem
+                .Select(x => new SelectListItem
                 {
                     Value = x.AcademicYearId.ToString(),
                     Text = x.AcademicYearName

@@ -535,7 +535,7 @@ namespace zaldeTia.Controllers.School
         {
             var json = TempData.Peek("ImportPreview").ToString();
 
-            var preview = System.Text.Json.JsonSerializer
+            var preview = JsonSerializer
                 .Deserialize<StudentImportPreviewVM>(json);
 
             using var stream = new MemoryStream();

@@ -107,7 +107,7 @@ namespace zaldeTia.Controllers.School.Reports
                         TotalOutstanding = g.Sum(x => x.Outstanding),
 
                         Students =
-                    new Microsoft.AspNetCore.Mvc.Rendering.SelectList(
+                    new SelectList(
                         g,
                         "AdmissionNo",
                         "StudentName"
