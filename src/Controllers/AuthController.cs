@@ -42,7 +42,6 @@ namespace zaldeTia.Controllers
         return View(model);
       }
 
-      bool isValid = false;
       if (string.IsNullOrEmpty(user.PasswordHash))
       {
         // No password set: an administrator must set or reset one
@@ -50,7 +49,7 @@ namespace zaldeTia.Controllers
         return View(model);
       }
 
-      isValid = BCrypt.Net.BCrypt.Verify(
+      bool isValid = BCrypt.Net.BCrypt.Verify(
         model.Password,
         user.PasswordHash,
         enhancedEntropy: false,

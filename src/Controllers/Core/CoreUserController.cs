@@ -155,8 +155,7 @@ namespace zaldeTia.Controllers.Core
         #region ================================     CoreUserController  /   My  Password  ==================================
         public IActionResult MyPassword()
         {
-            var model = new CoreChangePasswordVM();
-            return View(model);
+            return View(new CoreChangePasswordVM());
         }
         [HttpPost]
         [ValidateAntiForgeryToken]
@@ -251,16 +250,16 @@ namespace zaldeTia.Controllers.Core
             var user = await _context.CoreUsers.FindAsync(id);
             if (user == null) return NotFound();
 
-            string defaultPassword = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(4));
+            string temporaryPassword = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(4));
 
-            user.PasswordHash = BCrypt.Net.BCrypt.HashPassword(defaultPassword);
+            user.PasswordHash = BCrypt.Net.BCrypt.HashPassword(temporaryPassword);
             user.MustChangePassword = true;
             user.UpdatedAt = DateTime.Now;
             user.UpdatedBy = 1;
 
             await _context.SaveChangesAsync();
 
-            TempData["Success"] = $"Password reset to '{defaultPassword}'";
+            TempData["Success"] = $"Password reset to '{temporaryPassword}'";
             return RedirectToAction("Index");
         }
         #endregion

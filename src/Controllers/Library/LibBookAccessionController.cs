@@ -113,10 +113,9 @@ namespace zaldeTia.Controllers.Library
                     var prefixCfg = await _context.LibConfigs.FirstOrDefaultAsync(x => x.ConfigKey == "Accession.Prefix");
                     var seqCfg = await _context.LibConfigs.FirstOrDefaultAsync(x => x.ConfigKey == "Accession.Seq");
                     var prefix = prefixCfg?.ConfigValue ?? "ACC";
-                    var last = 0;
                     // A missing or unparsable value leaves last at 0, so numbering starts at 1
                     // unless existing rows say otherwise.
-                    int.TryParse(seqCfg?.ConfigValue, out last);
+                    int.TryParse(seqCfg?.ConfigValue, out var last);
 
                     if (seqCfg == null)
                     {

@@ -67,10 +67,9 @@ public partial class LibCirculationController : LibraryBaseController
                 var maxBooksCfg = await _context.LibConfigs
                     .FirstOrDefaultAsync(c => c.ConfigKey == "Issue.MaxBooksPerMember");
 
-                int loanDays = 14;
-                // int.TryParse writes 0 to loanDays when the config row is missing or not numeric,
-                // so the 14 set above does not survive a failed parse. The next line restores it.
-                int.TryParse(loanDaysCfg?.ConfigValue, out loanDays);
+                // int.TryParse writes 0 to loanDays when the config row is missing or not numeric;
+                // the next line puts 14 in its place.
+                int.TryParse(loanDaysCfg?.ConfigValue, out var loanDays);
                 if (loanDays <= 0) loanDays = 14;
 
                 int maxBooks = member.MaxIssueLimit ?? 3;

@@ -69,10 +69,10 @@ namespace zaldeTia.Controllers.School
             var rows = ledgers
                 .Select(l =>
                 {
-                    decimal paidagainst = 0;
+                    decimal paidAgainst = 0;
                     if (l.DebitAmount > 0)
                     {
-                        paidagainst = ledgers
+                        paidAgainst = ledgers
                             .Where(x => x.RefStudentLedgerId == l.StudentLedgerId)
                             .Sum(x => x.CreditAmount);
                     }
@@ -89,8 +89,8 @@ namespace zaldeTia.Controllers.School
                         Debit = l.DebitAmount,
                         Credit = l.CreditAmount,
 
-                        PaidAgainst = paidagainst,
-                        PendingAmount = l.DebitAmount - paidagainst
+                        PaidAgainst = paidAgainst,
+                        PendingAmount = l.DebitAmount - paidAgainst
                     };
                 }).ToList();
 
@@ -271,7 +271,7 @@ namespace zaldeTia.Controllers.School
                 DebitAmount = 0,
                 CreditAmount = pending,
                 ReferenceNo = receipt.ReceiptNo,
-                Description = $"Receipt against " + debitLedger.Description,
+                Description = "Receipt against " + debitLedger.Description,
                 RefStudentLedgerId = debitLedger.StudentLedgerId,
                 ReceiptId = receipt.ReceiptId
             });

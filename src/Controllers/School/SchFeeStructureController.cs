@@ -154,7 +154,7 @@ public class SchFeeStructureController : BaseSchoolController
 
     public async Task<IActionResult> EditFeeHead(int feeStructureId)
     {
-        var entity = await _context.SchFeeStructures
+        var vm = await _context.SchFeeStructures
             .Where(x => x.FeeStructureId == feeStructureId)
             .Select(x => new FeeHeadMapVM
             {
@@ -167,22 +167,22 @@ public class SchFeeStructureController : BaseSchoolController
             })
             .FirstOrDefaultAsync();
 
-        if (entity == null) return NotFound();
+        if (vm == null) return NotFound();
 
         // The year and class come from the row's template, so the dialog's hidden fields post back
         // to the same selection; a global template has no class, which posts back as 0.
         var ids = await _context.SchFeeTemplates
-            .Where(t => t.FeeTemplateId == entity.TemplateId)
+            .Where(t => t.FeeTemplateId == vm.TemplateId)
             .Select(t => new { t.AcademicYearId, t.ClassId })
             .FirstAsync();
 
-        entity.AcademicYearId = ids.AcademicYearId;
-        entity.ClassId = ids.ClassId ?? 0;
+        vm.AcademicYearId = ids.AcademicYearId;
+        vm.ClassId = ids.ClassId ?? 0;
         // Only active fee heads are listed, matching the add dialog.
-        entity.FeeHeads = await _context.SchFeeHeads.Where(x => x.IsActive).OrderBy(x => x.DisplayOrder)
+        vm.FeeHeads = await _context.SchFeeHeads.Where(x => x.IsActive).OrderBy(x => x.DisplayOrder)
             .Select(x => new SelectListItem { Value = x.FeeHeadId.ToString(), Text = x.FeeHeadName })
             .ToListAsync();
-        return PartialView("_MapFeeHead", entity);
+        return PartialView("_MapFeeHead", vm);
     }
 
     [HttpPost]

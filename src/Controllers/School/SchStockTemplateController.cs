@@ -192,7 +192,7 @@ public class SchStockTemplateController : BaseSchoolController
 
         ViewBag.Items = await _context.SchItems.Where(x => x.IsActive).OrderBy(x => x.ItemName).ToListAsync();
 
-        var mapped = await _context.SchStockTemplateItems
+        ViewBag.MappedItems = await _context.SchStockTemplateItems
             .Where(x => x.StockTemplateId == templateId)
             .Select(x => new
             {
@@ -202,8 +202,6 @@ public class SchStockTemplateController : BaseSchoolController
             })
             .OrderBy(x => x.ItemName)
             .ToListAsync();
-
-        ViewBag.MappedItems = mapped;
 
         return View(model);
     }

@@ -317,8 +317,7 @@ namespace zaldeTia.Controllers.School
             foreach (Cell cell in headerRow.Elements<Cell>())
             {
                 var colIndex = GetColumnIndex(cell.CellReference);
-                var value = GetCellValue(document, cell);
-                headerMap[colIndex] = value;
+                headerMap[colIndex] = GetCellValue(document, cell);
             }
 
             // -------- DATA ROWS --------
@@ -685,7 +684,7 @@ namespace zaldeTia.Controllers.School
         private StudentCreateVM BuildStudentCreateVM()
         {
             var vm = new StudentCreateVM();
-            var academicYear = _context.SchAcademicYears
+            vm.AcademicYears = _context.SchAcademicYears
                 .Where(x => x.IsActive)
                 .OrderByDescending(x => x.StartDate)
                 .Select(x => new SelectListItem
@@ -693,8 +692,6 @@ namespace zaldeTia.Controllers.School
                     Value = x.AcademicYearId.ToString(),
                     Text = x.AcademicYearName
                 }).ToList();
-
-            vm.AcademicYears = academicYear;
 
             vm.ClassSectionList = _context.SchClassSections
                 .Where(x => x.IsActive)
@@ -793,7 +790,7 @@ namespace zaldeTia.Controllers.School
                         {
                             DataType = CellValues.String,
                             CellValue = new CellValue(header),
-                            StyleIndex = (UInt32Value)(header == "DateOfBirth" ? 1U : 0U) // apply TEXT format only to DOB column
+                            StyleIndex = header == "DateOfBirth" ? 1U : 0U // apply TEXT format only to DOB column
                         }
                     );
                 }

@@ -60,7 +60,6 @@ namespace zaldeTia.Data.Seed
                     CreatedAt = DateTime.UtcNow
                 };
             }
-            var coreRole = role;
             var user = new CoreUser
             {
                 UserName = username,
@@ -77,7 +76,7 @@ namespace zaldeTia.Data.Seed
                 new CoreUserRole
                 {
                     CoreUser = user,
-                    CoreRole = coreRole
+                    CoreRole = role
                 });
 
             // One save writes the role (if new), the user and the mapping.

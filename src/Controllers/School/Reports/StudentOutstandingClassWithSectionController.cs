@@ -63,11 +63,8 @@ namespace zaldeTia.Controllers.School.Reports
             };
 
             // Convert runs synchronously and returns the whole PDF as a byte array held in memory.
-            var file =
-                _converter.Convert(pdf);
-
             return File(
-                file,
+                _converter.Convert(pdf),
                 "application/pdf",
                 "StudentOutstanding.pdf");
         }
